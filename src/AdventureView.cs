@@ -63,8 +63,8 @@ public class AdventureView : MonoBehaviour
             ui.PopupAdventure.Show(_adventure);
         }
 
-        // Only log 20 of the ReadLog type unlocks this achievement.
-        if ((_adventure.Type == AdventureType.ReadLog) && (_adventure.Id == 20))
+        // Only log 20 unlocks this achievement.
+        if ((_adventure.Type == AdventureType.Log) && (_adventure.Id == 20))
         {
             AchievementManager.Instance.UnlockAchievement(AchievementType.ReadLog20);
         }

@@ -96,7 +96,7 @@ public class Audio : MonoBehaviour
     /// <summary>
     /// Loop is set after CrossFade, because only then does CurrentMusicIndex name the new source.
     /// </summary>
-    public void PlayMusic(AudioClip audioClip, float durationCrossFade, bool loop)
+    public void PlayMusic(AudioClip audioClip, float durationCrossFade, bool loop = false)
     {
         CrossFade(audioClip, durationCrossFade);
         AudioSources[CurrentMusicIndex].loop = loop;

@@ -202,16 +202,16 @@ public class CemeteryManager : MonoBehaviour
 			
 			XmlElement spaceShipElement = xmlDoc.CreateElement("SpaceShip");
 			xmlElement.AppendChild(spaceShipElement);
-			// Each entry is written as a given-up ship with no fire and no free blocs.
+			// Each entry is written as a user-generated ship, neither used nor viewed.
 			SaveManager.SaveGameSpaceship(userDerivingShip.spaceShipInfo.Fuel, 
 			                              userDerivingShip.spaceShipInfo.Oxygen,
 			                              userDerivingShip.spaceShipInfo.Hull,
 			                              userDerivingShip.spaceShipInfo.SpaceShipType,
-			                              isFire : false,
-			                              hasFreeBlocs : false,
-			                              hasGaveUp : true,
-			                              listSlotItem : userDerivingShip.spaceShipInfo.ListSlotItem, 
-			                              baseElement : spaceShipElement);
+			                              isUsed : false,
+			                              isViewed : false,
+			                              isUserGen : true,
+			                              listSlotItems : userDerivingShip.spaceShipInfo.ListSlotItem, 
+			                              parent : spaceShipElement);
 		}
 		
 		string xml = xmlDoc.InnerXml;

@@ -61,7 +61,7 @@ public class EmptySlot : MonoBehaviour
         {
             return;
         }
-        if (GameplayManager.Instance.Player.GameOver != End.None)
+        if (GameplayManager.Instance.Player.GameOver != GameOverType.None)
         {
             return;
         }

@@ -207,8 +207,8 @@ public class GalaxyView : MonoBehaviour
         SolarSystem solarSystem = null;
 
         // Fixed indices force fixed types: index 0 is the starting red dwarf and indices 1 and 2
-        // are yellow dwarfs. The indices CountStar + 3 and CountStar + 4 are the ones the final
-        // two calls in CreateGalaxy are meant to land on.
+        // are yellow dwarfs. The final two calls in CreateGalaxy land on the indices CountStar + 3
+        // (the black star) and CountStar + 4 (the yellow objective).
         if (indexStar == 0)
         {
             solarSystem = Data.Instance.SolarSystems.Find(ss => ss.Type == SolarSystemType.RedDwarf);
@@ -244,9 +244,9 @@ public class GalaxyView : MonoBehaviour
             }
         }
 
-        // Black holes are never instantiated here and do not advance indexStar, so the next
-        // created star reuses the same index.
-        if (solarSystem.Type != SolarSystemType.BlackHole)
+        // A rolled black hole is never instantiated and does not advance indexStar, so the next
+        // created star reuses the same index. Only the black star at CountStar + 3 is built.
+        if (solarSystem.Type != SolarSystemType.BlackHole || indexStar == CountStar + 3)
         {
             // y is negated to turn the generation coordinates into the map's downward UI axis.
             Transform star = Instantiate(RenderingReference.Instance.RenderingData.PrefabStar.Reference, new Vector3(x, -y, 0) - _firstStarPosition, Quaternion.identity) as Transform;
@@ -817,7 +817,7 @@ public class GalaxyView : MonoBehaviour
 
         foreach (Dot dot in _listDotCache)
         {
-            if (dot.State == Dot.DotState.Visible || dot.State == Dot.DotState.Appearing)
+            if (dot.State == Dot.DotState.Visible || dot.State == Dot.DotState.Activated)
             {
                 if (dot.gameObject.activeSelf)
                 {

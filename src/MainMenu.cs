@@ -93,7 +93,7 @@ public class MainMenu : MonoBehaviour
 	private void PlayMusic()
 	{
 		if (Audio.Instance != null)
-			Audio.Instance.PlayMusic(TitleMusic, CtIn: 2, Loop: true);
+			Audio.Instance.PlayMusic(TitleMusic, 2, true);
 	}
 
 

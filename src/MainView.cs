@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using Assets.Code.GameLogic.Ressource.ObjectiveEvent;
 using Assets.Code.Model;
 using UnityEngine.EventSystems;
 

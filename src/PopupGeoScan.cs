@@ -20,7 +20,7 @@ public class PopupGeoScan : Popup
     public override void Show()
     {
         base.Show();
-        IHasResources planetInfo = GameplayManager.Instance.Player.SelectedSpatialObjectInfo;
+        IHasResources planetInfo = (IHasResources)GameplayManager.Instance.Player.SelectedSpatialObjectInfo;
 
         // Icons and values are packed into consecutive UI slots; "it" counts only resources with a
         // positive tonnage, so empty resources leave no gaps.

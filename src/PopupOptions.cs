@@ -84,7 +84,7 @@ public class PopupOptions : Popup
 		yield return new WaitForEndOfFrame();
 		// Both WaitForEndOfFrame pairs let the cleaner overlay render before and after the mode
 		// switch.
-		Resolution resolution			= Screen.GetResolution[_indexResolution];
+		Resolution resolution			= Screen.resolutions[_indexResolution];
 		Screen.SetResolution(resolution.width, resolution.height, GameplayManager.Instance.Parameters.IsFullScreen);
 		QualitySettings.SetQualityLevel(GameplayManager.Instance.Parameters.IndexQuality);
 		yield return new WaitForEndOfFrame();

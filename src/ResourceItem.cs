@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Assets.Code.Utils;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -92,9 +93,10 @@ public class ResourceItem : SlotItem
                 else if (ParentSlot.PreviousItem != null)
                 {
                     ParentSlot.PreviousItem.NewQuantity(ParentSlot.PreviousItem.Tons + Tons);
+                    // Destroy clears ParentSlot.Item, so the merged stack is set after it.
+                    Destroy();
                     ParentSlot.Item = ParentSlot.PreviousItem;
                     ParentSlot.PreviousItem = null;
-                    Destroy();
                 }
 
                 // Movement is unlocked only when nothing is held and no maintenance is running,

@@ -345,8 +345,8 @@ public class SolarSystemView : MonoBehaviour {
 					Transform child = placeHolder.GetChild(j);
 					Destroy(child.gameObject);
 				}
-				placeHolder.DetachChildren();
 			}
+			placeHolder.DetachChildren();
 		}
 
 		// Hide selection.

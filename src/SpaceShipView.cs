@@ -2,12 +2,9 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DG.Tweening;
-using Boomlagoon.JSON;
 using System.Linq;
 using Assets.Code.Model;
 using Datas;
-using Assets.Code.Manager;
 
 public class SpaceShipView : MonoBehaviour
 {
@@ -200,7 +197,7 @@ public class SpaceShipView : MonoBehaviour
 
 		// In any game over state the screen becomes a read-only score summary. The technology and
 		// maintenance areas and the galaxy layers are hidden, and items can no longer be moved.
-		if(GameplayManager.Instance.Player.GameOver != GameOverState.None)
+		if(GameplayManager.Instance.Player.GameOver != GameOverType.None)
 		{
 			ui.Score.transform.parent.gameObject.SetActive(true);
 			ui.Score.text = LanguageDictionary.Instance.GetInterfaceDesc("score", PlayerPrefs.GetInt("CurrentScore"));

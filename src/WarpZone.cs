@@ -66,7 +66,7 @@ public class WarpZone : MonoBehaviour
         {
             _isAllreadyEnded = true;
 
-            if (GameplayManager.Instance.Player.GameOver == Assets.Code.Model.SourceType.None)
+            if (GameplayManager.Instance.Player.GameOver == GameOverType.None)
             {
                 if (manualSkip)
                 {

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class AlienRace
+{
+    public string RaceName;
+    public ResourceReferenceSprite Portrait;
+}

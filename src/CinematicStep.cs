@@ -1,0 +1,5 @@
+public enum CinematicStep
+{
+    ShowLeft,
+    ShowRight
+}

@@ -1,0 +1,6 @@
+public enum PlanetType
+{
+    Rocky,
+    Gas,
+    Garden
+}

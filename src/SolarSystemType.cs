@@ -1,0 +1,11 @@
+namespace Assets.Code.Model
+{
+    public enum SolarSystemType
+    {
+        RedDwarf,
+        YellowDwarf,
+        BlueGiant,
+        NeutronStar,
+        BlackHole
+    }
+}

@@ -1,0 +1,6 @@
+public enum SpaceShipResourceType
+{
+    Fuel,
+    Oxygen,
+    Hull
+}

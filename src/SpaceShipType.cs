@@ -1,0 +1,8 @@
+public enum SpaceShipType
+{
+    Cube,
+    Disque,
+    Croissant,
+    Arche,
+    Ennemi
+}

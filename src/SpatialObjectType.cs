@@ -1,0 +1,12 @@
+public enum SpatialObjectType
+{
+    Star,
+    GasPlanet,
+    TerrestrialPlanet,
+    GardenPlanet,
+    Asteroid,
+    SpaceStation,
+    SpaceStationLegacy,
+    AbandonedSpaceShip,
+    JAStation
+}

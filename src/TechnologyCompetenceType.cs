@@ -1,0 +1,10 @@
+public enum TechnologyCompetenceType
+{
+    Fuel,
+    Oxygen,
+    Hull,
+    TelescopRange,
+    CosmicFolderRange,
+    InterplanetaryReactor,
+    Drill
+}

@@ -1,0 +1,20 @@
+public enum TechnologyType
+{
+    None,
+    Telescope,
+    SpaceFolder,
+    SpaceFolderMk2,
+    SpaceFolderMk3,
+    Interferometer,
+    Ansible,
+    InterplanetaryReactor,
+    Drill,
+    HydrogenProbe,
+    Ultraprobe,
+    GeoScan,
+    ShieldGenerator,
+    Cryonics,
+    LifeSeed,
+    DeathSeed,
+    WormholeGenerator
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// On the root of each view. ChangeView makes this view View.CurrentView: the view left gets
+/// "UnloadView" and is deactivated at once (unless this view is drawn over it), this view is
+/// activated, and once the fade to black is complete it gets "LoadView", then the action runs.
+/// The messages are broadcast, so sub-views below the root (e.g. those of the orbital view) get
+/// them too while they are active.
+/// </summary>
+public class ViewConfiguration : MonoBehaviour
+{
+    [Serializable]
+    public class ScreenTransition
+    {
+        /// <summary>
+        /// The view left that this transition is for; null for any view without its own.
+        /// </summary>
+        public Transform PreviousView;
+        public bool NoFadeToBlack;
+    }
+
+    public List<ScreenTransition> ScreenTransitions = new List<ScreenTransition>();
+
+    /// <summary>
+    /// The view left stays active and loaded under this one, e.g. the found resources over the
+    /// land view, or a cutscene over the view it starts from (the cutscene unloads it itself).
+    /// </summary>
+    public bool KeepPreviousView;
+
+    public void ChangeView()
+    {
+        ChangeView(null);
+    }
+
+    public void ChangeView(Action afterLoad)
+    {
+        View view = View.Instance;
+        Transform previous = view.CurrentView;
+        // Updated before UnloadView, which may read PreviousView.
+        view.PreviousView = previous;
+        view.PreviousViewConfiguration = previous != null ? previous.GetComponent<ViewConfiguration>() : null;
+        view.CurrentView = transform;
+        view.CurrentViewConfiguration = this;
+        if (previous != null && !KeepPreviousView)
+        {
+            previous.BroadcastMessage("UnloadView", SendMessageOptions.DontRequireReceiver);
+            if (previous != transform)
+            {
+                previous.gameObject.SetActive(false);
+            }
+        }
+        gameObject.SetActive(true);
+
+        ScreenTransition transition = ScreenTransitions.Find(t => t.PreviousView == previous) ?? ScreenTransitions.Find(t => t.PreviousView == null);
+        Action load = delegate
+        {
+            BroadcastMessage("LoadView", SendMessageOptions.DontRequireReceiver);
+            if (afterLoad != null)
+            {
+                afterLoad();
+            }
+        };
+        if ((transition == null || !transition.NoFadeToBlack) && view.FadeToBlack != null)
+        {
+            view.FadeToBlack.StartFadeToBlack(load);
+        }
+        else
+        {
+            load();
+        }
+    }
+}

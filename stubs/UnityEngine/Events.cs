@@ -1,0 +1,98 @@
+// Engine stand-in: UnityEngine.Events (UnityEvent with persistent and runtime listeners).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
+
+    // A listener wired in the inspector: copied by Instantiate (its target remapped), switchable by state.
+    [Serializable]
+    internal sealed class PersistentCall
+    {
+        public Delegate Action;
+        public UnityEventCallState State = UnityEventCallState.RuntimeOnly;
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        [NonSerialized] internal List<Delegate> m_RuntimeCalls = new List<Delegate>();
+
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].Action?.Target as Object;
+        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].Action?.Method.Name ?? "";
+
+        public void SetPersistentListenerState(int index, UnityEventCallState state)
+        {
+            if (index >= 0 && index < m_PersistentCalls.Count) m_PersistentCalls[index].State = state;
+        }
+
+        public void RemoveAllListeners() => Runtime.Clear();
+
+        internal List<Delegate> Runtime => m_RuntimeCalls ??= new List<Delegate>();
+
+        internal void AddPersistent(Delegate d) => m_PersistentCalls.Add(new PersistentCall { Action = d });
+        internal void AddRuntime(Delegate d) { if (d != null) Runtime.Add(d); }
+        internal void RemoveRuntime(Delegate d) => Runtime.RemoveAll(x => x.Equals(d));
+
+        internal void InvokeAll(params object[] args)
+        {
+            var calls = new List<Delegate>();
+            foreach (PersistentCall p in m_PersistentCalls)
+                if (p.State != UnityEventCallState.Off && p.Action != null) calls.Add(p.Action);
+            calls.AddRange(Runtime);
+            foreach (Delegate d in calls)
+            {
+                try
+                {
+                    d.DynamicInvoke(d.Method.GetParameters().Length == 0 ? null : args);
+                }
+                catch (TargetInvocationException e) when (e.InnerException != null)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => AddRuntime(call);
+        public void RemoveListener(UnityAction call) => RemoveRuntime(call);
+        /// <summary>Adds a listener as the inspector would wire it (copied by Instantiate).</summary>
+        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
+        public void Invoke() => InvokeAll();
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => AddRuntime(call);
+        public void RemoveListener(UnityAction<T0> call) => RemoveRuntime(call);
+        /// <summary>Adds a listener as the inspector would wire it (copied by Instantiate).</summary>
+        public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
+        /// <summary>Adds an argument-less inspector listener (Unity allows wiring methods without the event argument).</summary>
+        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
+        public void Invoke(T0 arg0) => InvokeAll(arg0);
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => AddRuntime(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => RemoveRuntime(call);
+        /// <summary>Adds a listener as the inspector would wire it (copied by Instantiate).</summary>
+        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
+        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
+    }
+}

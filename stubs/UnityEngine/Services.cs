@@ -1,0 +1,178 @@
+// Engine stand-in: attributes, Social (UnityEngine.SocialPlatforms), Unity Analytics and the Standard Assets image effects.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        internal readonly Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+    }
+
+    public abstract class PropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class HeaderAttribute : PropertyAttribute
+    {
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TooltipAttribute : PropertyAttribute
+    {
+        public readonly string tooltip;
+        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : PropertyAttribute
+    {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class SpaceAttribute : PropertyAttribute
+    {
+        public readonly float height;
+        public SpaceAttribute() { height = 8f; }
+        public SpaceAttribute(float height) { this.height = height; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TextAreaAttribute : PropertyAttribute
+    {
+        public TextAreaAttribute() { }
+        public TextAreaAttribute(int minLines, int maxLines) { }
+    }
+
+    public static class Social
+    {
+        sealed class LocalUser : ILocalUser
+        {
+            public bool authenticated { get; private set; }
+            public string userName => "Player";
+            public string id => "0";
+            public bool underage => false;
+            public void Authenticate(Action<bool> callback)
+            {
+                authenticated = true;
+                callback?.Invoke(true);
+            }
+        }
+
+        static readonly LocalUser s_LocalUser = new LocalUser();
+
+        /// <summary>Stand-in: every ReportProgress call as (achievement id, progress).</summary>
+        public static readonly List<KeyValuePair<string, double>> ReportedProgress = new List<KeyValuePair<string, double>>();
+
+        public static ILocalUser localUser => s_LocalUser;
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            ReportedProgress.Add(new KeyValuePair<string, double>(achievementID, progress));
+            callback?.Invoke(true);
+        }
+
+        public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(true);
+        public static void ShowAchievementsUI() => Console.Out.WriteLine("Social.ShowAchievementsUI");
+        public static void ShowLeaderboardUI() => Console.Out.WriteLine("Social.ShowLeaderboardUI");
+    }
+
+    // Standard Assets image effects: plain holders of their settings.
+
+    public class PostEffectsBase : MonoBehaviour
+    {
+        public bool IsSupported() => true;
+    }
+
+    public class ColorCorrectionCurves : PostEffectsBase
+    {
+        public enum ColorCorrectionMode { Simple = 0, Advanced = 1 }
+
+        public AnimationCurve redChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public AnimationCurve greenChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public AnimationCurve blueChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public bool useDepthCorrection;
+        public AnimationCurve zCurveChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public AnimationCurve depthRedChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public AnimationCurve depthGreenChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public AnimationCurve depthBlueChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        public bool selectiveCc;
+        public Color selectiveFromColor = Color.white;
+        public Color selectiveToColor = Color.white;
+        public ColorCorrectionMode mode;
+        public float saturation = 1f;
+        public Texture2D rgbChannelTex;
+        public bool updateTextures = true;
+
+        public void UpdateParameters() => updateTextures = false;
+    }
+
+    public class TiltShiftHdr : PostEffectsBase
+    {
+        public enum TiltShiftMode { TiltShiftMode, IrisMode }
+        public enum TiltShiftQuality { Preview, Normal, High }
+
+        public TiltShiftMode mode;
+        public TiltShiftQuality quality = TiltShiftQuality.Normal;
+        public float blurArea = 1f;
+        public float maxBlurSize = 5f;
+        public int downsample;
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+        bool underage { get; }
+    }
+}
+
+namespace UnityEngine.Cloud.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    public static class UnityAnalytics
+    {
+        /// <summary>Stand-in: every CustomEvent sent, as (name, data).</summary>
+        public static readonly List<KeyValuePair<string, IDictionary<string, object>>> Events = new List<KeyValuePair<string, IDictionary<string, object>>>();
+        static string s_AppId;
+
+        public static AnalyticsResult StartSDK(string appId)
+        {
+            s_AppId = appId;
+            return AnalyticsResult.Ok;
+        }
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            Events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
+            var parts = new List<string>();
+            if (eventData != null)
+                foreach (var pair in eventData) parts.Add(pair.Key + "=" + pair.Value);
+            Console.Out.WriteLine("Analytics " + customEventName + " " + string.Join(", ", parts));
+            return s_AppId == null ? AnalyticsResult.NotInitialized : AnalyticsResult.Ok;
+        }
+    }
+}
