@@ -61,23 +61,34 @@ public static class Program
                 Console.WriteLine(Help);
                 return true;
             case "screen":
-                Console.Write(ScreenPrint.Print());
+                Console.Write(Controls.Print());
                 return true;
             case "press":
                 Controls.Press(argument);
                 break;
             case "mouse":
-                Engine.MousePosition = new Vector3(ParseFloat(words[1]), ParseFloat(words[2]), 0);
-                Controls.Move();
+                if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+                {
+                    Engine.MousePosition = new Vector3(x, ParseFloat(words[2]), 0);
+                    Controls.Move();
+                }
+                else
+                {
+                    Controls.MoveTo(argument);
+                }
                 break;
             case "down":
-                Controls.Down(argument, words.Length > 1 && words.Last() == "right");
+                bool right = words.Last() == "right" && words.Length > 2;
+                Controls.Down(right ? string.Join(" ", words.Skip(1).Take(words.Length - 2)) : argument, right);
+                break;
+            case "set":
+                Controls.Set(string.Join(" ", words.Skip(1).Take(words.Length - 2)), ParseFloat(words.Last()));
                 break;
             case "up":
                 Controls.Up();
                 break;
             case "wheel":
-                Controls.Wheel(argument, ParseFloat(words.Last()));
+                Controls.Wheel(string.Join(" ", words.Skip(1).Take(words.Length - 2)), ParseFloat(words.Last()));
                 break;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
@@ -106,8 +117,10 @@ public static class Program
     public const string Help = @"Commands:
   screen               print the texts and buttons on screen
   press <control>      press a button or event trigger by name, path end or label
-  mouse <x> <y>        move the mouse (screen pixels)
+  mouse <x> <y>        move the mouse (screen pixels), dragging what is held
+  mouse <control>      move the mouse over a control
   down <control> [right] press the mouse on a control (drag source or pointer down)
+  set <control> <value> set a slider
   up                   release the mouse where it is (drop)
   wheel <control> <d>  scroll the wheel over a control
   key <KeyCode>        press and release a key (Escape, Space, ...)

@@ -1,4 +1,5 @@
 // Engine stand-in: Instantiate (hierarchy cloning with reference remapping) and serialized-field rules.
+#pragma warning disable SYSLIB0050 // IsNotSerialized / TypeAttributes.Serializable mirror Unity's own rules
 using System;
 using System.Collections;
 using System.Collections.Generic;

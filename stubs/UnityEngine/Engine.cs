@@ -104,7 +104,7 @@ namespace UnityEngine
                 foreach (GameObject go in Subtree(c)) yield return go;
         }
 
-        internal static IEnumerable<Object> FindSceneObjects(Type type, bool first)
+        internal static IEnumerable<Object> FindSceneObjects(Type type)
         {
             if (typeof(GameObject).IsAssignableFrom(type))
             {
@@ -146,7 +146,7 @@ namespace UnityEngine
             return found;
         }
 
-        internal static object Call(object target, MethodInfo m, object arg = null, bool hasArg = false)
+        internal static object Call(object target, MethodInfo m, object arg = null)
         {
             try
             {
@@ -463,6 +463,7 @@ namespace UnityEngine
                     break;
             }
             c.m_YieldFrame = Time.s_FrameCount;
+            if (c.m_Wait == Coroutine.WaitKind.Other && c.m_Child.m_Done) Step(c);
         }
 
         static void RunCoroutines(Coroutine.WaitKind phase)
@@ -535,12 +536,12 @@ namespace UnityEngine
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
         }
 
-        /// <summary>Runs frames until the given game time has passed.</summary>
+        /// <summary>Runs frames of deltaTime until the given time has passed (unscaled, so a zero timeScale cannot stall it).</summary>
         public static void Run(float seconds, float deltaTime = 1f / 60f)
         {
-            float end = Time.s_Time + seconds - 1E-5f;
+            float end = Time.s_UnscaledTime + seconds - 1E-5f;
             do Frame(deltaTime);
-            while (Time.s_Time < end && !QuitRequested);
+            while (Time.s_UnscaledTime < end && !QuitRequested);
         }
 
         static void LoadPendingLevel()
@@ -603,14 +604,16 @@ namespace UnityEngine
             Application.s_LoadedLevel = -1;
             Application.s_LoadedLevelName = "";
             Errors.Clear();
+            Social.ReportedProgress.Clear();
+            Cloud.Analytics.UnityAnalytics.Events.Clear();
         }
 
         // ---- Input setters ----
 
         /// <summary>Key held during the next frame (GetKeyDown then), released the frame after (GetKeyUp then).</summary>
-        public static void PressKey(KeyCode key) => Input.s_Keys.Press(key.ToString());
+        public static void PressKey(KeyCode key) => Input.States(key).Press(Input.Id(key));
         /// <summary>Holds or releases a key from the next frame on.</summary>
-        public static void SetKey(KeyCode key, bool down) => Input.s_Keys.Set(key.ToString(), down);
+        public static void SetKey(KeyCode key, bool down) => Input.States(key).Set(Input.Id(key), down);
         /// <summary>Holds or releases a mouse button (0 left, 1 right, 2 middle) from the next frame on.</summary>
         public static void SetMouseButton(int button, bool down) => Input.s_Mouse.Set(button.ToString(), down);
         /// <summary>Mouse button down during the next frame, up the frame after.</summary>

@@ -19,6 +19,8 @@ namespace UnityEngine.Events
     {
         public Delegate Action;
         public UnityEventCallState State = UnityEventCallState.RuntimeOnly;
+        public bool HasArgument;
+        public object Argument;
     }
 
     [Serializable]
@@ -40,21 +42,25 @@ namespace UnityEngine.Events
 
         internal List<Delegate> Runtime => m_RuntimeCalls ??= new List<Delegate>();
 
+        /// <summary>Adds an inspector listener with a fixed argument (Unity's static parameter), copied and rebound by Instantiate.</summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument) =>
+            m_PersistentCalls.Add(new PersistentCall { Action = call, HasArgument = true, Argument = argument });
+
         internal void AddPersistent(Delegate d) => m_PersistentCalls.Add(new PersistentCall { Action = d });
         internal void AddRuntime(Delegate d) { if (d != null) Runtime.Add(d); }
         internal void RemoveRuntime(Delegate d) => Runtime.RemoveAll(x => x.Equals(d));
 
         internal void InvokeAll(params object[] args)
         {
-            var calls = new List<Delegate>();
+            var calls = new List<(Delegate, object[])>();
             foreach (PersistentCall p in m_PersistentCalls)
-                if (p.State != UnityEventCallState.Off && p.Action != null) calls.Add(p.Action);
-            calls.AddRange(Runtime);
-            foreach (Delegate d in calls)
+                if (p.State != UnityEventCallState.Off && p.Action != null) calls.Add((p.Action, p.HasArgument ? new[] { p.Argument } : args));
+            foreach (Delegate d in Runtime) calls.Add((d, args));
+            foreach (var (d, a) in calls)
             {
                 try
                 {
-                    d.DynamicInvoke(d.Method.GetParameters().Length == 0 ? null : args);
+                    d.DynamicInvoke(d.Method.GetParameters().Length == 0 ? null : a);
                 }
                 catch (TargetInvocationException e) when (e.InnerException != null)
                 {

@@ -77,48 +77,19 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta => new Vector2(0f, GetAxis("Mouse ScrollWheel"));
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool mousePresent => true;
-        public static bool touchSupported => Application.isMobilePlatform;
         public static int touchCount => s_TouchCount;
-        public static Touch[] touches => new Touch[s_TouchCount];
-        public static Touch GetTouch(int index) => new Touch { fingerId = index, position = mousePosition };
 
         public static bool anyKey => s_Keys.AnyHeld || s_Mouse.AnyHeld;
         public static bool anyKeyDown => s_Keys.AnyDown || s_Mouse.AnyDown;
 
-        public static bool GetKey(KeyCode key) => IsMouseKey(key) ? s_Mouse.Held(MouseId(key)) : s_Keys.Held(key.ToString());
-        public static bool GetKeyDown(KeyCode key) => IsMouseKey(key) ? s_Mouse.Down(MouseId(key)) : s_Keys.Down(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => IsMouseKey(key) ? s_Mouse.Up(MouseId(key)) : s_Keys.Up(key.ToString());
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
+        public static bool GetKey(KeyCode key) => States(key).Held(Id(key));
+        public static bool GetKeyDown(KeyCode key) => States(key).Down(Id(key));
+        public static bool GetKeyUp(KeyCode key) => States(key).Up(Id(key));
 
-        static bool IsMouseKey(KeyCode key) => key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6;
-        static string MouseId(KeyCode key) => ((int)key - (int)KeyCode.Mouse0).ToString();
-
-        static KeyCode KeyFromName(string name)
-        {
-            name = name.Trim();
-            if (name.Length == 1 && char.IsLetter(name[0])) return (KeyCode)char.ToLowerInvariant(name[0]);
-            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-            switch (name.ToLowerInvariant())
-            {
-                case "escape": return KeyCode.Escape;
-                case "space": return KeyCode.Space;
-                case "return": case "enter": return KeyCode.Return;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "tab": return KeyCode.Tab;
-                case "backspace": return KeyCode.Backspace;
-            }
-            if (Enum.TryParse(name, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
+        // Mouse0..Mouse6 are the mouse buttons 0..6.
+        internal static ButtonStates States(KeyCode key) => key >= KeyCode.Mouse0 ? s_Mouse : s_Keys;
+        internal static string Id(KeyCode key) => key >= KeyCode.Mouse0 ? ((int)key - (int)KeyCode.Mouse0).ToString() : ((int)key).ToString();
 
         public static bool GetMouseButton(int button) => s_Mouse.Held(button.ToString());
         public static bool GetMouseButtonDown(int button) => s_Mouse.Down(button.ToString());
@@ -131,39 +102,16 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) => s_Buttons.Down(buttonName);
         public static bool GetButtonUp(string buttonName) => s_Buttons.Up(buttonName);
 
-        public static void ResetInputAxes() => s_Axes.Clear();
-    }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-        public Vector2 deltaPosition;
-        public float deltaTime;
-        public int tapCount;
-        public TouchPhase phase;
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
-        Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32, Delete = 127,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
-        LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPeriod = 266, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
-        Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        RightApple = 309, RightCommand = 309, LeftApple = 310, LeftCommand = 310, LeftWindows = 311, RightWindows = 312,
-        AltGr = 313, Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
-        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+        KeypadEnter = 271, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
     }
 }

@@ -81,7 +81,6 @@ namespace UnityEngine
                 return list;
             }
             if (t == typeof(Color)) return ReadColor(e, existing is Color c ? c : new Color(0f, 0f, 0f, 1f));
-            if (t == typeof(Color32)) return (Color32)ReadColor(e, existing is Color32 c32 ? c32 : new Color32(0, 0, 0, 255));
             if (t == typeof(AnimationCurve)) return ReadCurve(e) ?? existing;
             if (t == typeof(Gradient)) return ReadGradient(e) ?? existing;
             if (typeof(Object).IsAssignableFrom(t)) return ReadObject(e, t, context);

@@ -21,8 +21,6 @@ namespace UnityEngine
             set { if (this is Component c && !(c.m_GameObject is null)) c.m_GameObject.name = value; else m_Name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID() => m_InstanceId;
 
         internal Object ShallowCopy()
@@ -32,6 +30,7 @@ namespace UnityEngine
             copy.m_Destroyed = copy.m_DestroyQueued = false;
             return copy;
         }
+
         public override int GetHashCode() => m_InstanceId;
         public override bool Equals(object other) => other is null ? m_Destroyed : ReferenceEquals(this, other);
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -79,7 +78,12 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.m_GameObject;
             if (go is null) return;
-            go.transform.root.gameObject.m_DontDestroyOnLoad = true;
+            if (go.transform.parent != null)
+            {
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                return;
+            }
+            go.m_DontDestroyOnLoad = true;
         }
 
         // Find
@@ -88,19 +92,16 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
-            foreach (Object o in Engine.FindSceneObjects(typeof(T), false)) list.Add((T)o);
+            foreach (Object o in Engine.FindSceneObjects(typeof(T))) list.Add((T)o);
             return list.ToArray();
         }
         public static Object FindObjectOfType(Type type)
         {
-            foreach (Object o in Engine.FindSceneObjects(type, true)) return o;
+            foreach (Object o in Engine.FindSceneObjects(type)) return o;
             return null;
         }
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindSceneObjects(type, false)).ToArray();
+        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindSceneObjects(type)).ToArray();
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -135,7 +136,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => !m_IsAsset && !m_Destroyed && ActiveChain;
-        public bool isStatic { get; set; }
 
         internal bool ActiveChain
         {
@@ -165,11 +165,11 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
-            if (c is MonoBehaviour mb) Engine.RegisterBehaviour(mb);
-            foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) is null) AddComponent(req);
-            if (c is MonoBehaviour b) Engine.RefreshBehaviour(b);
+            if (c is MonoBehaviour b)
+            {
+                Engine.RegisterBehaviour(b);
+                Engine.RefreshBehaviour(b);
+            }
             return c;
         }
 
@@ -183,12 +183,6 @@ namespace UnityEngine
         {
             foreach (Component c in m_Components)
                 if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
-            return null;
-        }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (c.GetType().Name == type && !c.m_Destroyed) return c;
             return null;
         }
         public T[] GetComponents<T>()
@@ -221,7 +215,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => new List<T>(ComponentsInChildren<T>(transform, includeInactive)).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(ComponentsInChildren<T>(transform, includeInactive)); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             var list = new List<Component>();
@@ -254,17 +247,10 @@ namespace UnityEngine
         {
             for (Transform t = transform; !(t is null); t = t.m_Parent)
             {
-                Component c = t.m_GameObject.GetComponent(type);
+                Component c = t.m_GameObject.ActiveChain ? t.m_GameObject.GetComponent(type) : null;
                 if (!(c is null)) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; !(t is null); t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.ActiveChain) list.AddRange(t.m_GameObject.GetComponents<T>());
-            return list.ToArray();
         }
 
         // Messages
@@ -274,7 +260,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = Engine.SendMessageTo(this, methodName, value);
+            bool received = activeInHierarchy && Engine.SendMessageTo(this, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -298,37 +284,6 @@ namespace UnityEngine
             return received;
         }
 
-        // Lookups
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.AllSceneObjects())
-                if (go.activeInHierarchy && (go.name == name || name.Contains("/") && PathMatches(go.transform, name))) return go;
-            return null;
-        }
-
-        static bool PathMatches(Transform t, string path)
-        {
-            string[] parts = path.TrimStart('/').Split('/');
-            for (int i = parts.Length - 1; i >= 0; i--, t = t.m_Parent)
-                if (t is null || t.name != parts[i]) return false;
-            return !path.StartsWith("/") || t is null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllSceneObjects())
-                if (go.activeInHierarchy && go.m_Tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllSceneObjects())
-                if (go.activeInHierarchy && go.m_Tag == tag) list.Add(go);
-            return list.ToArray();
-        }
     }
 
     public class Component : Object
@@ -345,7 +300,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
@@ -356,7 +310,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
         public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
 
         public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
@@ -392,10 +345,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_OnEnableCalled;
         [NonSerialized] internal bool m_Started;
         [NonSerialized] internal bool m_StartQueued;
-
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
 
         // Invoke
 

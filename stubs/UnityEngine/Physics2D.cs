@@ -5,34 +5,17 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public sealed class Rigidbody2D : Component
     {
         public bool isKinematic { get; set; }
-        public RigidbodyType2D bodyType { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public bool fixedAngle { get; set; }
-        public bool simulated { get; set; } = true;
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void AddForce(Vector2 force) { }
-        public void Sleep() { }
-        public void WakeUp() { }
     }
 
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public bool usedByEffector { get; set; }
 
         protected Collider2D() { Physics2D.s_All.Add(this); }
 
@@ -45,10 +28,6 @@ namespace UnityEngine
         // Axis-aligned extents around WorldCenter (rotation ignored).
         internal abstract Vector2 HalfExtents { get; }
         internal abstract Vector2 ClosestPoint(Vector2 p);
-
-        public Bounds bounds => new Bounds(WorldCenter, HalfExtents * 2f);
-
-        public bool OverlapPoint(Vector2 point) => (ClosestPoint(point) - point).sqrMagnitude < 1E-10f;
     }
 
     public sealed class CircleCollider2D : Collider2D
@@ -78,31 +57,15 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Vector2 centroid { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Collider2D collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
-    }
-
-    public struct LayerMask
-    {
-        int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
-        public static int NameToLayer(string name) => name == "Default" ? 0 : name == "UI" ? 5 : name == "Ignore Raycast" ? 2 : -1;
-        public static string LayerToName(int layer) => layer == 0 ? "Default" : layer == 5 ? "UI" : layer == 2 ? "Ignore Raycast" : "";
-        public static int GetMask(params string[] names) { int m = 0; foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static bool queriesHitTriggers { get; set; } = true;
 
         static readonly HashSet<(Collider2D, Collider2D)> s_Contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -129,40 +92,10 @@ namespace UnityEngine
                 if (t == null) continue;
                 Vector2 center = origin + dir * t.Value;
                 Vector2 point = c.ClosestPoint(center);
-                Vector2 normal = (center - point).sqrMagnitude > 1E-12f ? (center - point).normalized : -dir;
-                hits.Add(new RaycastHit2D
-                {
-                    collider = c, point = point, centroid = center, normal = normal, distance = t.Value,
-                    fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t.Value / distance
-                });
+                hits.Add(new RaycastHit2D { collider = c, point = point, distance = t.Value });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
-        }
-
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit2D[] all = CircleCastAll(origin, radius, direction, distance, layerMask);
-            return all.Length > 0 ? all[0] : default;
-        }
-
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            CircleCastAll(origin, 0f, direction, distance, layerMask);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            CircleCast(origin, 0f, direction, distance, layerMask);
-
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            var list = new List<Collider2D>();
-            foreach (RaycastHit2D hit in CircleCastAll(point, radius, Vector2.zero, 0f, layerMask)) list.Add(hit.collider);
-            return list.ToArray();
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] all = OverlapCircleAll(point, 0f, layerMask);
-            return all.Length > 0 ? all[0] : null;
         }
 
         // Distance along dir at which a circle of radius r from origin first touches c; null if never within maxDistance.
@@ -232,21 +165,30 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider2D> live = LiveColliders();
+            int n = live.Count;
+            var bodies = new Rigidbody2D[n];
+            var centers = new Vector2[n];
+            var extents = new Vector2[n];
+            for (int i = 0; i < n; i++)
+            {
+                bodies[i] = live[i].attachedRigidbody;
+                centers[i] = live[i].WorldCenter;
+                extents[i] = live[i].HalfExtents;
+            }
             var current = new HashSet<(Collider2D, Collider2D)>();
-            for (int i = 0; i < live.Count; i++)
+            for (int i = 0; i < n; i++)
             {
                 Collider2D a = live[i];
-                Rigidbody2D ra = a.attachedRigidbody;
-                for (int j = i + 1; j < live.Count; j++)
+                for (int j = i + 1; j < n; j++)
                 {
                     Collider2D b = live[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody2D rb = b.attachedRigidbody;
-                    if (ra == null && rb == null) continue;
-                    if (ReferenceEquals(a.gameObject, b.gameObject) || ra != null && ReferenceEquals(ra, rb)) continue;
+                    if (Math.Abs(centers[i].x - centers[j].x) > extents[i].x + extents[j].x || Math.Abs(centers[i].y - centers[j].y) > extents[i].y + extents[j].y) continue;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
+                    if (ra is null && rb is null) continue;
+                    if (ReferenceEquals(a.gameObject, b.gameObject) || !(ra is null) && ReferenceEquals(ra, rb)) continue;
                     if (!Overlaps(a, b)) continue;
-                    var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
-                    current.Add(key);
+                    current.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }
             }
             foreach (var pair in current)

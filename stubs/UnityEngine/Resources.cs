@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -61,10 +62,11 @@ namespace UnityEngine
                     result = so;
                 }
             }
-            else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            else if (!type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
-                result = (Object)Activator.CreateInstance(type);
-                result.name = Path.GetFileName(path);
+                // Art and sound: a blank placeholder named by its path.
+                result = (Object)Activator.CreateInstance(type, true);
+                result.name = path;
             }
             if (result != null) s_Cache[(path, type)] = result;
             return result;

@@ -14,16 +14,11 @@ namespace UnityEngine
 
         public static float time => s_InFixedStep ? s_FixedTime : s_Time;
         public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
-        public static float unscaledTime => s_UnscaledTime;
-        public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float fixedTime => s_FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup => s_UnscaledTime;
-        public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
         public static int frameCount => s_FrameCount;
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        internal static float s_LevelLoadTime;
 
         internal static void Advance(float dt)
         {
@@ -36,7 +31,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = s_LevelLoadTime = 0f;
+            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = 0f;
             s_FrameCount = 0;
             s_InFixedStep = false;
             timeScale = 1f;
@@ -69,21 +64,12 @@ namespace UnityEngine
         public static bool isMobilePlatform => Engine.Platform == RuntimePlatform.IPhonePlayer || Engine.Platform == RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isLoadingLevel => false;
         public static string persistentDataPath => Engine.DataFolder;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string temporaryCachePath => Path.GetTempPath();
         public static SystemLanguage systemLanguage => Engine.SystemLanguage;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get; set; } = "1.0";
-        public static string bundleIdentifier { get; set; } = "com.game";
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "";
-        public static string unityVersion => "5.0.0f4";
         public static int loadedLevel => s_LoadedLevel;
         public static string loadedLevelName => s_LoadedLevelName;
-        public static int levelCount => Engine.BuildScenes.Count;
 
         public static void LoadLevel(string name) => Engine.RequestLevel(name, null);
         public static void LoadLevel(int index) => Engine.RequestLevel(SceneName(index), null);
@@ -183,12 +169,7 @@ namespace UnityEngine
         public static int width { get => s_Width; set => s_Width = value; }
         public static int height { get => s_Height; set => s_Height = value; }
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get; set; } = 96f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
         public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
 
         public static Resolution[] resolutions
@@ -227,37 +208,18 @@ namespace UnityEngine
         public static int GetQualityLevel() => s_Level;
         public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = Mathf.Clamp(index, 0, names.Length - 1);
-        public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
     }
 
     public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
 
     public static class Handheld
     {
-        public static bool PlayFullScreenMovie(string path) => PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
-        public static bool PlayFullScreenMovie(string path, Color bgColor) => PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) => PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit);
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
         {
             Console.Out.WriteLine("PlayFullScreenMovie " + path);
             return true;
         }
-        public static void Vibrate() { }
     }
-
-    public static class SystemInfo
-    {
-        public static string deviceModel => "PC";
-        public static string deviceUniqueIdentifier => "0";
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int systemMemorySize => 8192;
-        public static int graphicsMemorySize => 2048;
-        public static int processorCount => Environment.ProcessorCount;
-    }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -271,55 +233,36 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) { Write("Exception", exception); Engine.Errors.Add(exception.ToString()); }
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
 
         static void Write(string kind, object message) => Console.Error.WriteLine("[" + kind + "] " + message);
     }
 
+    // Xorshift generator: the seed is the generator state, so reading it after draws gives a new value, as in Unity.
     public static class Random
     {
-        static int s_Seed = Environment.TickCount;
-        static System.Random s_Rng = new System.Random(s_Seed);
+        static uint s_State = (uint)DateTime.Now.Ticks | 1u;
 
         public static int seed
         {
-            get => s_Seed;
-            set { s_Seed = value; s_Rng = new System.Random(value); }
+            get => (int)s_State;
+            set => s_State = value == 0 ? 0x9E3779B9u : (uint)value;
         }
 
-        public static float value => (float)s_Rng.NextDouble();
-        public static float Range(float min, float max) => min + (float)(s_Rng.Next(0, 0x1000001) / (double)0x1000000) * (max - min);
-        public static int Range(int min, int max) => max <= min ? min : s_Rng.Next(min, max);
-
-        public static Vector2 insideUnitCircle
+        static uint Next()
         {
-            get
-            {
-                double a = s_Rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(s_Rng.NextDouble());
-                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-            }
+            uint x = s_State;
+            x ^= x << 13;
+            x ^= x >> 17;
+            x ^= x << 5;
+            return s_State = x;
         }
 
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                double z = s_Rng.NextDouble() * 2 - 1, a = s_Rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(1 - z * z);
-                return new Vector3((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r), (float)z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(s_Rng.NextDouble(), 1.0 / 3.0);
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
+        public static float value => (Next() >> 8) / (float)0xFFFFFF;
+        public static float Range(float min, float max) => min + value * (max - min);
+        public static int Range(int min, int max) => max <= min ? min : min + (int)(Next() % (uint)(max - min));
     }
 }

@@ -10,51 +10,33 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        internal readonly Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
-    }
-
-    public abstract class PropertyAttribute : Attribute { }
-
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : PropertyAttribute
+    public sealed class HeaderAttribute : Attribute
     {
         public readonly string header;
         public HeaderAttribute(string header) { this.header = header; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : PropertyAttribute
+    public sealed class TooltipAttribute : Attribute
     {
         public readonly string tooltip;
         public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : PropertyAttribute
+    public sealed class RangeAttribute : Attribute
     {
         public readonly float min, max;
         public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class SpaceAttribute : PropertyAttribute
+    public sealed class SpaceAttribute : Attribute
     {
         public readonly float height;
         public SpaceAttribute() { height = 8f; }
         public SpaceAttribute(float height) { this.height = height; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute() { }
-        public TextAreaAttribute(int minLines, int maxLines) { }
     }
 
     public static class Social
@@ -62,9 +44,6 @@ namespace UnityEngine
         sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName => "Player";
-            public string id => "0";
-            public bool underage => false;
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
@@ -85,36 +64,20 @@ namespace UnityEngine
             callback?.Invoke(true);
         }
 
-        public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(true);
         public static void ShowAchievementsUI() => Console.Out.WriteLine("Social.ShowAchievementsUI");
         public static void ShowLeaderboardUI() => Console.Out.WriteLine("Social.ShowLeaderboardUI");
     }
 
     // Standard Assets image effects: plain holders of their settings.
 
-    public class PostEffectsBase : MonoBehaviour
-    {
-        public bool IsSupported() => true;
-    }
+    public class PostEffectsBase : MonoBehaviour { }
 
     public class ColorCorrectionCurves : PostEffectsBase
     {
-        public enum ColorCorrectionMode { Simple = 0, Advanced = 1 }
-
-        public AnimationCurve redChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public AnimationCurve greenChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public AnimationCurve blueChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public bool useDepthCorrection;
-        public AnimationCurve zCurveChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public AnimationCurve depthRedChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public AnimationCurve depthGreenChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public AnimationCurve depthBlueChannel = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        public bool selectiveCc;
-        public Color selectiveFromColor = Color.white;
-        public Color selectiveToColor = Color.white;
-        public ColorCorrectionMode mode;
+        public AnimationCurve redChannel = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        public AnimationCurve greenChannel = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        public AnimationCurve blueChannel = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
         public float saturation = 1f;
-        public Texture2D rgbChannelTex;
         public bool updateTextures = true;
 
         public void UpdateParameters() => updateTextures = false;
@@ -122,30 +85,17 @@ namespace UnityEngine
 
     public class TiltShiftHdr : PostEffectsBase
     {
-        public enum TiltShiftMode { TiltShiftMode, IrisMode }
-        public enum TiltShiftQuality { Preview, Normal, High }
-
-        public TiltShiftMode mode;
-        public TiltShiftQuality quality = TiltShiftQuality.Normal;
         public float blurArea = 1f;
         public float maxBlurSize = 5f;
-        public int downsample;
     }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
-        bool underage { get; }
     }
 }
 

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The player's mouse and the renderer's stand-in: controls are found by object name, the end of
+/// their path or their label, among the objects on screen.
+/// </summary>
+public static class Controls
+{
+    private static EventTrigger _pressed;
+    private static PointerEventData _pressData;
+
+    /// <summary>
+    /// Hidden popups and panels stay active while their animation would play, so they are left
+    /// out like inactive objects.
+    /// </summary>
+    public static bool IsShown(GameObject go)
+    {
+        if (!go.activeSelf)
+        {
+            return false;
+        }
+        Popup popup = go.GetComponent<Popup>();
+        Panel panel = go.GetComponent<Panel>();
+        return (popup == null || popup.IsVisible) && (panel == null || panel.IsVisible);
+    }
+
+    public static IEnumerable<GameObject> Shown()
+    {
+        return Engine.RootObjects.SelectMany(Shown);
+    }
+
+    private static IEnumerable<GameObject> Shown(GameObject go)
+    {
+        if (!IsShown(go))
+        {
+            yield break;
+        }
+        yield return go;
+        foreach (Transform child in go.transform)
+        {
+            foreach (GameObject shown in Shown(child.gameObject))
+            {
+                yield return shown;
+            }
+        }
+    }
+
+    public static string Path(Transform transform)
+    {
+        return transform.parent == null ? transform.name : Path(transform.parent) + "/" + transform.name;
+    }
+
+    public static string Label(GameObject go)
+    {
+        Text text = go.GetComponentInChildren<Text>();
+        return text == null ? string.Empty : text.text;
+    }
+
+    public static GameObject Find(string name)
+    {
+        List<GameObject> controls = Shown().Where(go => go.GetComponent<Selectable>() != null || go.GetComponent<EventTrigger>() != null).ToList();
+        GameObject control = controls.FirstOrDefault(go => go.name == name || Path(go.transform).EndsWith("/" + name))
+            ?? controls.FirstOrDefault(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase));
+        if (control == null)
+        {
+            throw new ArgumentException("no control " + name + " on screen");
+        }
+        return control;
+    }
+
+    private static PointerEventData Pointer(GameObject go, bool right)
+    {
+        Vector3 position = go.transform.position;
+        Camera camera = Camera.main;
+        if (camera != null)
+        {
+            position = camera.WorldToScreenPoint(position);
+        }
+        Engine.MousePosition = new Vector3(position.x, position.y, 0);
+        return new PointerEventData(EventSystem.current)
+        {
+            button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left,
+            position = position,
+            pressPosition = position
+        };
+    }
+
+    /// <summary>
+    /// A click: the button's onClick, or the event trigger's down, up and click entries.
+    /// </summary>
+    public static void Press(string name)
+    {
+        GameObject go = Find(name);
+        Button button = go.GetComponent<Button>();
+        Toggle toggle = go.GetComponent<Toggle>();
+        EventTrigger trigger = go.GetComponent<EventTrigger>();
+        if (button != null)
+        {
+            if (!button.enabled || !button.interactable)
+            {
+                throw new ArgumentException(name + " is disabled");
+            }
+            button.onClick.Invoke();
+        }
+        else if (toggle != null)
+        {
+            toggle.isOn = !toggle.isOn;
+        }
+        else if (trigger != null)
+        {
+            PointerEventData data = Pointer(go, false);
+            trigger.OnPointerDown(data);
+            trigger.OnPointerUp(data);
+            trigger.OnPointerClick(data);
+        }
+    }
+
+    /// <summary>
+    /// Sets a slider's value, as dragging its handle would.
+    /// </summary>
+    public static void Set(string name, float value)
+    {
+        Find(name).GetComponent<Slider>().value = value;
+    }
+
+    public static void Down(string name, bool right)
+    {
+        GameObject go = Find(name);
+        _pressData = Pointer(go, right);
+        _pressed = go.GetComponent<EventTrigger>();
+        Engine.SetMouseButton(right ? 1 : 0, true);
+        if (_pressed != null)
+        {
+            _pressed.OnPointerDown(_pressData);
+        }
+    }
+
+    /// <summary>
+    /// Moving with the button held drags what was pressed.
+    /// </summary>
+    public static void Move()
+    {
+        if (_pressed != null)
+        {
+            _pressData.position = Engine.MousePosition;
+            _pressed.OnDrag(_pressData);
+        }
+    }
+
+    public static void MoveTo(string name)
+    {
+        GameObject go = Find(name);
+        Vector3 position = Camera.main != null ? Camera.main.WorldToScreenPoint(go.transform.position) : go.transform.position;
+        Engine.MousePosition = new Vector3(position.x, position.y, 0);
+        Move();
+    }
+
+    public static void Up()
+    {
+        Engine.SetMouseButton(0, false);
+        Engine.SetMouseButton(1, false);
+        if (_pressed != null)
+        {
+            _pressData.position = Engine.MousePosition;
+            _pressed.OnPointerUp(_pressData);
+        }
+        _pressed = null;
+    }
+
+    public static void Wheel(string name, float delta)
+    {
+        PointerEventData data = Pointer(Find(name), false);
+        data.scrollDelta = new Vector2(0, delta);
+        Find(name).GetComponent<EventTrigger>().OnScroll(data);
+    }
+
+    /// <summary>
+    /// The screen as text: each text shown, and each control as [name] with its label.
+    /// </summary>
+    public static string Print()
+    {
+        StringBuilder screen = new StringBuilder("== " + Application.loadedLevelName + " ==\n");
+        HashSet<Text> labels = new HashSet<Text>();
+        foreach (GameObject go in Shown())
+        {
+            Selectable selectable = go.GetComponent<Selectable>();
+            if (selectable != null || go.GetComponent<EventTrigger>() != null)
+            {
+                Text label = go.GetComponentInChildren<Text>();
+                labels.Add(label);
+                Slider slider = go.GetComponent<Slider>();
+                string state = selectable != null && (!selectable.enabled || !selectable.interactable) ? " (off)" : slider != null ? " = " + slider.value : string.Empty;
+                screen.Append("[" + go.name + "]" + (label != null && label.text != go.name ? " " + label.text : string.Empty) + state + "\n");
+            }
+            Text text = go.GetComponent<Text>();
+            if (text != null && !labels.Contains(text) && !string.IsNullOrEmpty(text.text))
+            {
+                screen.Append(text.text.Replace("\n", " ") + "\n");
+            }
+        }
+        return screen.ToString();
+    }
+}
