@@ -24,7 +24,7 @@ public static class Build
     /// <summary>
     /// Runtime references that code sets itself: they stay unset.
     /// </summary>
-    private static readonly Type[] _runtimeTypes = { typeof(EmptySlot), typeof(SlotItem), typeof(SpaceShip), typeof(Star), typeof(Dot) };
+    private static readonly Type[] _runtimeTypes = { typeof(EmptySlot), typeof(SlotItem), typeof(SpaceShip), typeof(Star), typeof(Dot), typeof(Resource), typeof(TechnologyBar), typeof(SpatialObject) };
     private static readonly List<GameObject> _roots = new List<GameObject>();
 
     /// <summary>
@@ -229,6 +229,28 @@ public static class Build
                         field.SetValue(target, Create(fieldType, field.Name, owner, depth));
                     }
                 }
+                else if (ElementType(fieldType) != null)
+                {
+                    IList list = value as IList;
+                    if (list == null || list.Count == 0)
+                    {
+                        Type elementType = ElementType(fieldType);
+                        list = fieldType.IsArray ? (IList)Array.CreateInstance(elementType, 2) : (IList)Activator.CreateInstance(fieldType);
+                        for (int i = 0; i < 2; i++)
+                        {
+                            object element = Create(elementType, field.Name + i, owner, depth);
+                            if (fieldType.IsArray)
+                            {
+                                list[i] = element;
+                            }
+                            else
+                            {
+                                list.Add(element);
+                            }
+                        }
+                        field.SetValue(target, list);
+                    }
+                }
                 else if (fieldType.IsClass && fieldType.GetCustomAttribute<SerializableAttribute>() != null && fieldType.Namespace == null && !typeof(IEnumerable).IsAssignableFrom(fieldType) && !IsGeneric(fieldType))
                 {
                     if (value == null)
@@ -240,6 +262,15 @@ public static class Build
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The element type of an array or list of scene objects that code does not fill itself.
+    /// </summary>
+    private static Type ElementType(Type type)
+    {
+        Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+        return element != null && (typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject)) && !_runtimeTypes.Any(t => t.IsAssignableFrom(element)) ? element : null;
     }
 
     private static bool IsGeneric(Type type)

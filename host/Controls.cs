@@ -27,7 +27,8 @@ public static class Controls
         }
         Popup popup = go.GetComponent<Popup>();
         Panel panel = go.GetComponent<Panel>();
-        return (popup == null || popup.IsVisible) && (panel == null || panel.IsVisible);
+        Animator animator = go.GetComponent<Animator>();
+        return (popup == null || popup.IsVisible) && (panel == null || panel.IsVisible) && (animator == null || animator.GetBool("IsShowed") || !animator.HasParameter("IsShowed"));
     }
 
     public static IEnumerable<GameObject> Shown()
@@ -53,7 +54,16 @@ public static class Controls
 
     public static string Path(Transform transform)
     {
-        return transform.parent == null ? transform.name : Path(transform.parent) + "/" + transform.name;
+        return transform.parent == null ? Name(transform.gameObject) : Path(transform.parent) + "/" + Name(transform.gameObject);
+    }
+
+    /// <summary>
+    /// Copies of prefabs are told apart by what they show: a star by its index.
+    /// </summary>
+    public static string Name(GameObject go)
+    {
+        Star star = go.GetComponent<Star>();
+        return star != null ? "Star" + star.Index : go.name;
     }
 
     public static string Label(GameObject go)
@@ -65,7 +75,7 @@ public static class Controls
     public static GameObject Find(string name)
     {
         List<GameObject> controls = Shown().Where(go => go.GetComponent<Selectable>() != null || go.GetComponent<EventTrigger>() != null).ToList();
-        GameObject control = controls.FirstOrDefault(go => go.name == name || Path(go.transform).EndsWith("/" + name))
+        GameObject control = controls.FirstOrDefault(go => Name(go) == name || Path(go.transform).EndsWith("/" + name))
             ?? controls.FirstOrDefault(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase));
         if (control == null)
         {
@@ -196,12 +206,13 @@ public static class Controls
                 labels.Add(label);
                 Slider slider = go.GetComponent<Slider>();
                 string state = selectable != null && (!selectable.enabled || !selectable.interactable) ? " (off)" : slider != null ? " = " + slider.value : string.Empty;
-                screen.Append("[" + go.name + "]" + (label != null && label.text != go.name ? " " + label.text : string.Empty) + state + "\n");
+                screen.Append("[" + Name(go) + "]" + (label != null && label.text != go.name ? " " + label.text : string.Empty) + state + "\n");
             }
             Text text = go.GetComponent<Text>();
             if (text != null && !labels.Contains(text) && !string.IsNullOrEmpty(text.text))
             {
-                screen.Append(text.text.Replace("\n", " ") + "\n");
+                string name = go.name == "Text" || go.name == "Description" ? string.Empty : go.name + ": ";
+                screen.Append(name + text.text.Replace("\n", " ") + "\n");
             }
         }
         return screen.ToString();

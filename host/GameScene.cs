@@ -197,8 +197,8 @@ public static partial class Scenes
         {
             Build.Button(spatialObject, spatialObject, "Select");
         }
-        solar.ui.SpatialObjectsPlaceHolder = new GameObject[6];
-        for (int i = 0; i < 6; i++)
+        solar.ui.SpatialObjectsPlaceHolder = new GameObject[7];
+        for (int i = 0; i < 7; i++)
         {
             solar.ui.SpatialObjectsPlaceHolder[i] = Build.Child(solar, "PlaceHolder" + i);
             solar.ui.SpatialObjectsPlaceHolder[i].transform.localPosition = new Vector3(300 + 250 * i, 540, 0);

@@ -283,6 +283,11 @@ public class AdventureView : MonoBehaviour
 
                 case ("destroy"):
 
+                    if (string.IsNullOrEmpty(result.ResultName))
+                    {
+                        draw = false;
+                        break;
+                    }
                     header = LanguageDictionary.Instance.GetInterfaceDesc("equipmentDestroyed");
                     TechnologyType technologyType4 = GameplayManager.Instance.Player.GetTechnologyType(result.ResultName);
                     Technology technology4 = Data.Instance.Technologies.Find(t => t.Type == technologyType4);

@@ -20,7 +20,7 @@ public class GameplayManager : MonoBehaviour
     public int PositionRedObjective = 60;
     public int PositionBlueObjective = 120;
     public int PositionGreenObjective = 180;
-    public int PositionYellowObjective = 240;
+    public int PositionYellowObjective = 254;
     public Vector2 DistanceYellowObjectiveBlackStar;
     public Vector2 DistanceYellowObjective;
 

@@ -93,7 +93,8 @@ public class TechnologyItem : SlotItem
     {
         if (ui.Synergy != null)
         {
-            Destroy(ui.Synergy.gameObject);
+            // Object's, as Destroy(bool) would take the object as a bool.
+            Object.Destroy(ui.Synergy.gameObject);
             ui.Synergy = null;
         }
     }

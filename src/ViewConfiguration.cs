@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// On the root of each view. ChangeView makes this view View.CurrentView: the view left gets
-/// "UnloadView" and is deactivated at once (unless this view is drawn over it), this view is
-/// activated, and once the fade to black is complete it gets "LoadView", then the action runs.
+/// On the root of each view. ChangeView makes this view View.CurrentView and activates it; once the
+/// fade to black is complete, the view left gets "UnloadView" and is deactivated (unless this view
+/// is drawn over it), this view gets "LoadView", then the action runs.
 /// The messages are broadcast, so sub-views below the root (e.g. those of the orbital view) get
 /// them too while they are active.
 /// </summary>
@@ -43,19 +43,19 @@ public class ViewConfiguration : MonoBehaviour
         view.PreviousViewConfiguration = previous != null ? previous.GetComponent<ViewConfiguration>() : null;
         view.CurrentView = transform;
         view.CurrentViewConfiguration = this;
-        if (previous != null && !KeepPreviousView)
-        {
-            previous.BroadcastMessage("UnloadView", SendMessageOptions.DontRequireReceiver);
-            if (previous != transform)
-            {
-                previous.gameObject.SetActive(false);
-            }
-        }
         gameObject.SetActive(true);
 
         ScreenTransition transition = ScreenTransitions.Find(t => t.PreviousView == previous) ?? ScreenTransitions.Find(t => t.PreviousView == null);
         Action load = delegate
         {
+            if (previous != null && !KeepPreviousView)
+            {
+                previous.BroadcastMessage("UnloadView", SendMessageOptions.DontRequireReceiver);
+                if (previous != transform)
+                {
+                    previous.gameObject.SetActive(false);
+                }
+            }
             BroadcastMessage("LoadView", SendMessageOptions.DontRequireReceiver);
             if (afterLoad != null)
             {

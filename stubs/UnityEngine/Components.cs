@@ -82,6 +82,8 @@ namespace UnityEngine
         public void SetTrigger(string name) => m_Triggers.Add(name);
         public void ResetTrigger(string name) => m_Triggers.Remove(name);
         public void SetBool(string name, bool value) => m_Parameters[name] = value;
+        /// <summary>Stand-in: whether a parameter of that name was ever set.</summary>
+        public bool HasParameter(string name) => m_Parameters.ContainsKey(name);
         public bool GetBool(string name) => m_Parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetInteger(string name, int value) => m_Parameters[name] = value;
         public int GetInteger(string name) => m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
