@@ -17,21 +17,23 @@ public class AnimationEvents : MonoBehaviour
         public Component Target;
         public string Method;
         public string OddStepMethod;
+        public int Step = -1;
     }
 
     public List<AnimationEvent> Events = new List<AnimationEvent>();
 
     private Animator _animator;
-    private string _lastState;
+    private int _playCount;
     private readonly List<KeyValuePair<float, AnimationEvent>> _pending = new List<KeyValuePair<float, AnimationEvent>>();
 
     /// <summary>
-    /// With oddStepMethod, that method is called instead while the animator's Step is odd.
+    /// With oddStepMethod, that method is called instead while the animator's Step is odd; with a
+    /// step, only the clip of that Step fires it.
     /// </summary>
-    public static void On(Component animator, string stateOrTrigger, float delay, Component target, string method, string oddStepMethod = null)
+    public static void On(Component animator, string stateOrTrigger, float delay, Component target, string method, string oddStepMethod = null, int step = -1)
     {
         AnimationEvents events = animator.GetComponent<AnimationEvents>() ?? animator.gameObject.AddComponent<AnimationEvents>();
-        events.Events.Add(new AnimationEvent { On = stateOrTrigger, Delay = delay, Target = target, Method = method, OddStepMethod = oddStepMethod });
+        events.Events.Add(new AnimationEvent { On = stateOrTrigger, Delay = delay, Target = target, Method = method, OddStepMethod = oddStepMethod, Step = step });
     }
 
     private void LateUpdate()
@@ -41,11 +43,11 @@ public class AnimationEvents : MonoBehaviour
             _animator = GetComponent<Animator>();
         }
         string state = _animator.LastState;
-        bool played = state != _lastState;
-        _lastState = state;
+        bool played = _animator.PlayCount != _playCount;
+        _playCount = _animator.PlayCount;
         foreach (AnimationEvent animationEvent in Events)
         {
-            if ((played && animationEvent.On == state) || _animator.IsTriggerSet(animationEvent.On))
+            if (((played && animationEvent.On == state) || _animator.IsTriggerSet(animationEvent.On)) && (animationEvent.Step < 0 || _animator.GetInteger("Step") == animationEvent.Step))
             {
                 _pending.Add(new KeyValuePair<float, AnimationEvent>(Time.time + animationEvent.Delay, animationEvent));
             }

@@ -17,13 +17,18 @@ public static class Controls
 
     /// <summary>
     /// Hidden popups and panels stay active while their animation would play, so they are left
-    /// out like inactive objects.
+    /// out like inactive objects; a star shows only inside the star camera's view.
     /// </summary>
     public static bool IsShown(GameObject go)
     {
         if (!go.activeSelf)
         {
             return false;
+        }
+        if (go.GetComponent<Star>() != null)
+        {
+            Vector3 point = View.Instance.CameraStars.WorldToViewportPoint(go.transform.position);
+            return point.z > 0 && point.x >= 0 && point.x <= 1 && point.y >= 0 && point.y <= 1;
         }
         Popup popup = go.GetComponent<Popup>();
         Panel panel = go.GetComponent<Panel>();
@@ -58,16 +63,49 @@ public static class Controls
     }
 
     /// <summary>
-    /// Copies of prefabs are told apart by what they show: a star by its index.
+    /// Copies of prefabs are told apart by what they show: a star by its index, a cargo stack by
+    /// its slot (Slot3/ResourceItem(Clone)), a slot of another ship than the player's as
+    /// OtherSlot3, a technology bar's button by its technology (Drill/Build), a body of a solar
+    /// system by its type and index (GasPlanet2).
     /// </summary>
     public static string Name(GameObject go)
     {
         Star star = go.GetComponent<Star>();
+        SpatialObject body = go.GetComponent<SpatialObject>();
+        if (body != null && body.Info != null)
+        {
+            return body.Info.Type.ToString() + body.Info.Index;
+        }
+        Transform parent = go.transform.parent;
+        if (go.GetComponent<ResourceItem>() != null && parent != null && parent.GetComponent<EmptySlot>() != null)
+        {
+            return Name(parent.gameObject) + "/" + go.name;
+        }
+        EmptySlot slot = go.GetComponent<EmptySlot>();
+        if (slot != null && slot.SpaceShip != null && slot.SpaceShip != GameplayManager.Instance.Player.SpaceShip)
+        {
+            return "Other" + go.name;
+        }
+        TechnologyBar bar = parent != null ? parent.GetComponent<TechnologyBar>() : null;
+        if (bar != null)
+        {
+            return bar.TechnologyType + "/" + go.name;
+        }
         return star != null ? "Star" + star.Index : go.name;
     }
 
+    /// <summary>
+    /// A slot or a stack shows what it holds: a stack's type and tons, a module's type.
+    /// </summary>
     public static string Label(GameObject go)
     {
+        SlotItem item = go.GetComponent<EmptySlot>() != null || go.GetComponent<SlotItem>() != null ? go.GetComponentInChildren<SlotItem>() : null;
+        ResourceItem stack = item as ResourceItem;
+        TechnologyItem technology = item as TechnologyItem;
+        if (item != null)
+        {
+            return stack != null ? stack.Resource.Type + " " + stack.Tons : technology != null ? technology.Technology.Type + (technology.IsWorking ? string.Empty : " (broken)") + (technology.ui.SynergyIcon.gameObject.activeSelf ? " (synergy)" : string.Empty) : "(broken slot)";
+        }
         Text text = go.GetComponentInChildren<Text>();
         return text == null ? string.Empty : text.text;
     }
@@ -93,8 +131,10 @@ public static class Controls
             position = camera.WorldToScreenPoint(position);
         }
         Engine.MousePosition = new Vector3(position.x, position.y, 0);
+        // On a touch screen the pointer is the first finger; the mouse's id is -1.
         return new PointerEventData(EventSystem.current)
         {
+            pointerId = Application.isMobilePlatform ? 0 : -1,
             button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left,
             position = position,
             pressPosition = position
@@ -102,7 +142,8 @@ public static class Controls
     }
 
     /// <summary>
-    /// A click: the button's onClick, or the event trigger's down, up and click entries.
+    /// A click: the event trigger's down, up and click entries, then the button's onClick (a slot
+    /// has both; as in the event system, a disabled button leaves the trigger working).
     /// </summary>
     public static void Press(string name)
     {
@@ -110,24 +151,24 @@ public static class Controls
         Button button = go.GetComponent<Button>();
         Toggle toggle = go.GetComponent<Toggle>();
         EventTrigger trigger = go.GetComponent<EventTrigger>();
-        if (button != null)
+        if (button != null && (!button.enabled || !button.interactable) && trigger == null)
         {
-            if (!button.enabled || !button.interactable)
-            {
-                throw new ArgumentException(name + " is disabled");
-            }
-            button.onClick.Invoke();
+            throw new ArgumentException(name + " is disabled");
         }
-        else if (toggle != null)
-        {
-            toggle.isOn = !toggle.isOn;
-        }
-        else if (trigger != null)
+        if (trigger != null)
         {
             PointerEventData data = Pointer(go, false);
             trigger.OnPointerDown(data);
             trigger.OnPointerUp(data);
             trigger.OnPointerClick(data);
+        }
+        if (button != null && button.enabled && button.interactable)
+        {
+            button.onClick.Invoke();
+        }
+        else if (toggle != null)
+        {
+            toggle.isOn = !toggle.isOn;
         }
     }
 
@@ -171,6 +212,9 @@ public static class Controls
         Move();
     }
 
+    /// <summary>
+    /// Released where it was pressed, the press is also a click (a right-click on a module).
+    /// </summary>
     public static void Up()
     {
         Engine.SetMouseButton(0, false);
@@ -179,6 +223,10 @@ public static class Controls
         {
             _pressData.position = Engine.MousePosition;
             _pressed.OnPointerUp(_pressData);
+            if (_pressData.position == _pressData.pressPosition)
+            {
+                _pressed.OnPointerClick(_pressData);
+            }
         }
         _pressed = null;
     }
@@ -206,7 +254,8 @@ public static class Controls
                 labels.Add(label);
                 Slider slider = go.GetComponent<Slider>();
                 string state = selectable != null && (!selectable.enabled || !selectable.interactable) ? " (off)" : slider != null ? " = " + slider.value : string.Empty;
-                screen.Append("[" + Name(go) + "]" + (label != null && label.text != go.name ? " " + label.text : string.Empty) + state + "\n");
+                string shown = Label(go);
+                screen.Append("[" + Name(go) + "]" + (shown != string.Empty && shown != go.name ? " " + shown : string.Empty) + state + "\n");
             }
             Text text = go.GetComponent<Text>();
             if (text != null && !labels.Contains(text) && !string.IsNullOrEmpty(text.text))

@@ -27,6 +27,8 @@ public static partial class Scenes
         Build.Add<Android_GooglePlayGamesManager>(managers);
         Build.Add<StatsManager>(managers);
         Build.Add<AnalyticsManager>(managers);
+        // A development build: it holds DebugMode and shows the pause menu's debug button.
+        Debug.isDebugBuild = WithDebugMode;
         if (WithDebugMode)
         {
             Build.Add<DebugMode>(managers);
@@ -69,10 +71,6 @@ public static partial class Scenes
         Build.Wire(warp.SkipButton.Button.onClick, warp, "SkipTravel", "true");
         warp.ParticleSystem = Build.Make<ParticleSystem>(warp, "ParticleSystem");
 
-        TutorialView tutorial = Build.Make<TutorialView>(view.CanvasModal, "TutorialView");
-        view.TutorialView = tutorial.transform;
-        Tutorial(tutorial, view);
-
         view.Popup = Build.Make<Popup>(view.CanvasModal, "Popup", false);
         Popup(view.Popup);
         Build.Button(view.Popup, view, "HidePopup", "Ok");
@@ -85,6 +83,21 @@ public static partial class Scenes
         view.PopupDebug = Build.Make<PopupDebug>(view.CanvasModal, "PopupDebug", false);
         Popup(view.PopupDebug);
         Build.Buttons(view.PopupDebug, view.PopupDebug, "FillGauges", "AddResources", "Hide");
+
+        // After the popups that its steps wait on.
+        TutorialView tutorial = Build.Make<TutorialView>(view.CanvasModal, "TutorialView");
+        view.TutorialView = tutorial.transform;
+        Tutorial(tutorial, view);
+
+        // The score is tweeted from the score panel of the game over.
+        TwitterHandler twitter = Build.Add<TwitterHandler>(Build.Child(managers, "TwitterHandler"));
+        Build.Add<AudioSource>(twitter.gameObject);
+        twitter.twitterBg = Build.Child(view.CanvasModal, "TwitterBg", false);
+        twitter.twitterSending = Build.Child(twitter.twitterBg, "Sending");
+        twitter.twitterPopup = Build.Child(twitter.twitterBg, "TwitterPopup", false);
+        Build.Label(twitter.twitterPopup.transform, "Description");
+        Build.Button(twitter.twitterPopup.transform, twitter, "onTwitterPopupOk", "Ok");
+        Build.Button(view.SpaceShipView.ui.Score.transform.parent, twitter, "UploadScreenshotAfterLogin", "Tweet");
     }
 
     /// <summary>
@@ -123,10 +136,11 @@ public static partial class Scenes
     {
         GalaxyView galaxy = View<GalaxyView>(view.CanvasStars, "GalaxyView");
         view.GalaxyView = galaxy;
+        // The ship's marker moves over the map while travelling; the stars stay in place.
         view.GalaxyMoveable = Build.Child(galaxy, "GalaxyMoveable").transform;
-        view.GalaxyStars = Build.Child(view.GalaxyMoveable, "GalaxyStars").transform;
-        view.GalaxyDots = Build.Child(view.GalaxyMoveable, "GalaxyDots").transform;
-        view.GalaxyObjectives = Build.Child(view.GalaxyMoveable, "GalaxyObjectives").transform;
+        view.GalaxyStars = Build.Child(galaxy, "GalaxyStars").transform;
+        view.GalaxyDots = Build.Child(galaxy, "GalaxyDots").transform;
+        view.GalaxyObjectives = Build.Child(galaxy, "GalaxyObjectives").transform;
         foreach (string name in new[] { "RedObjective", "BlueObjective", "GreenObjective", "YellowObjective" })
         {
             typeof(View).GetField(name).SetValue(view, Build.Child(view.GalaxyObjectives, name).GetComponent<RectTransform>());
@@ -135,7 +149,7 @@ public static partial class Scenes
         view.TelescopeRange = Build.Child(view.GalaxyRange, "TelescopeRange").transform;
         view.SpaceFolderRange = Build.Child(view.GalaxyRange, "SpaceFolderRange").transform;
         view.GalaxyInvertColor = Build.Child(galaxy, "GalaxyInvertColor").transform;
-        GameObject selected = Build.Child(view.GalaxyStars.parent, "SelectedStar");
+        GameObject selected = Build.Child(galaxy, "SelectedStar");
         view.SelectedStarAnimator = Build.Add<Animator>(selected);
         view.SelectedStarSprite = Build.Add<SpriteRenderer>(selected);
         view.GalaxyStarShip = Build.Make<SpriteRenderer>(view.GalaxyRange, "StarShip");
@@ -168,8 +182,18 @@ public static partial class Scenes
         popup.IsModal = false;
         galaxy.ui.PopupStar = popup;
         popup.TextStarType = Build.Label(popup, "StarType");
+        // What a technology reveals and the cost of the travel sit in the panels that the popup hides.
+        popup.InterferometerPanel = Build.Child(popup, "InterferometerPanel").GetComponent<RectTransform>();
+        popup.InterferometerText = Build.Label(popup.InterferometerPanel, "InterferometerText");
+        popup.AnsiblePanel = Build.Child(popup, "AnsiblePanel").GetComponent<RectTransform>();
+        popup.TextAnsible = Build.Label(popup.AnsiblePanel, "TextAnsible");
+        popup.InfosTravel = Build.Child(popup, "InfosTravel").transform;
+        popup.TextFuel = Build.Label(popup.InfosTravel, "TextFuel");
+        popup.TextOxygen = Build.Label(popup.InfosTravel, "TextOxygen");
         popup.TravelButtonPanel = Build.Child(popup, "TravelButtonPanel").GetComponent<RectTransform>();
-        Build.Button(popup.TravelButtonPanel, galaxy, "AbstractTravelToSelectesStar", "Travel");
+        // The button goes once the travel starts, so it cannot be pressed again on the way.
+        Button travel = Build.Button(popup.TravelButtonPanel, galaxy, "AbstractTravelToSelectesStar", "Travel");
+        Build.Wire(travel.onClick, popup, "HideTravelButton");
         Build.Button(popup, popup, "Close");
         foreach (string name in new[] { "IconInterferometerGas", "IconInterferometerRocky", "IconInterferometerGarden", "IconInterferometerAnomaly" })
         {
@@ -191,11 +215,13 @@ public static partial class Scenes
         view.SolarSystemSpaceShip = Build.Child(solar, "SpaceShip").transform;
         solar.ui = new SolarSystemView.UI();
         solar.ui.Star = Build.Make<SOStar>(solar, "Star");
+        solar.ui.Star.uiStar = new SOStar.UIStar { Particles = Build.Make<ParticleSystem>(solar.ui.Star, "Particles") };
+        Build.Add<MeshRenderer>(solar.ui.Star.uiStar.Particles.gameObject);
         solar.ui.BlackHole = Build.Make<SpatialObject>(solar, "BlackHole");
         solar.ui.JAStation = Build.Make<SOJAStation>(Build.Child(solar, "Anomalies").transform, "JAStation");
         foreach (SpatialObject spatialObject in new[] { solar.ui.Star, solar.ui.BlackHole, solar.ui.JAStation })
         {
-            Build.Button(spatialObject, spatialObject, "Select");
+            Build.Wire(Build.Add<Button>(spatialObject.gameObject).onClick, spatialObject, "Select");
         }
         solar.ui.SpatialObjectsPlaceHolder = new GameObject[7];
         for (int i = 0; i < 7; i++)
@@ -203,7 +229,7 @@ public static partial class Scenes
             solar.ui.SpatialObjectsPlaceHolder[i] = Build.Child(solar, "PlaceHolder" + i);
             solar.ui.SpatialObjectsPlaceHolder[i].transform.localPosition = new Vector3(300 + 250 * i, 540, 0);
         }
-        PopupSpatialObject popup = Build.Make<PopupSpatialObject>(view.CanvasModal, "PopupSpatialObject", false);
+        PopupSpatialObject popup = Build.Make<PopupSpatialObject>(solar, "PopupSpatialObject", false);
         Popup(popup);
         popup.IsModal = false;
         Build.Button(popup, solar, "OrbitToSpatialObject", "Orbit");

@@ -34,7 +34,10 @@ public static partial class Scenes
         ship.ListViewBackButton = new List<Transform>();
         ship.ui.Score = Build.Label(Build.Child(ship, "ScorePanel", false).transform, "Score");
         ship.ui.ScoreTitle = Build.Label(ship.ui.Score.transform.parent, "ScoreTitle");
-        view.SpaceShipMovingResourceItemView = Build.Child(ship, "MovingResourceItem").transform;
+        // A held or flying stack sits here: only then does a body carry its collider into the zones.
+        // It is beside the views, so that the derelict view's two cargos use it too.
+        view.SpaceShipMovingResourceItemView = Build.Child(canvas, "MovingResourceItem").transform;
+        view.SpaceShipMovingResourceItemView.gameObject.AddComponent<Rigidbody2D>();
         view.SpaceShipPopupsView = Build.Child(ship, "Popups").transform;
         view.MiniSpaceShipView = Build.Child(view.CanvasStars, "MiniSpaceShip").transform;
 
@@ -76,6 +79,8 @@ public static partial class Scenes
         view.PopupTechnologyOptions = Build.Make<PopupTechnologyOptions>(view.SpaceShipPopupsView, "PopupTechnologyOptions", false);
         Popup(view.PopupTechnologyOptions);
         view.PopupTechnologyOptions.ui = new PopupTechnologyOptions.UI();
+        view.PopupTechnologyOptions.ui.ResourceRepairIcon = Costs(view.PopupTechnologyOptions, "Repair", out view.PopupTechnologyOptions.ui.ResourceRepairText);
+        view.PopupTechnologyOptions.ui.ResourceDismantleIcon = Costs(view.PopupTechnologyOptions, "Dismantle", out view.PopupTechnologyOptions.ui.ResourceDismantleText);
         view.PopupTechnologyOptions.ui.RepareButton = Build.Button(view.PopupTechnologyOptions, view.PopupTechnologyOptions, "RepareTechnology", "Repair");
         view.PopupTechnologyOptions.ui.RepareOmegaButton = Build.Button(view.PopupTechnologyOptions, view.PopupTechnologyOptions, "RepareTechnologyWithOmega", "RepairOmega");
         Build.Button(view.PopupTechnologyOptions, view.PopupTechnologyOptions, "DismantleTechnology", "Dismantle");
@@ -95,17 +100,18 @@ public static partial class Scenes
         found.ui.PanelButton = Build.Make<Panel>(found, "PanelButton");
         found.ui.TextActionButton = Build.Label(Build.Button(found.ui.PanelButton, found, "SecondAction", "Again"), "Action");
         Build.Button(found.ui.PanelButton, found, "HideResourceFoundView", "Leave");
+        AnimationEvents.On(found, "ResourceFound_Hide", 0.5f, found, "ChangeViewExtern");
 
         view.ContextuelResourceMenu = Build.Make<ContextualMenu>(view.CanvasModal, "ContextuelResourceMenu", false);
         ContextualMenu resourceMenu = view.ContextuelResourceMenu;
         resourceMenu.Animator = Build.Add<Animator>(resourceMenu.gameObject);
         resourceMenu.uiResource = new ContextualMenu.UIResource
         {
-            UseFuelButton = (RectTransform)Build.Button(resourceMenu, resourceMenu, "UseForFuel").transform,
-            UseOxygenButton = (RectTransform)Build.Button(resourceMenu, resourceMenu, "UseForOxygen").transform,
-            UseHullButton = (RectTransform)Build.Button(resourceMenu, resourceMenu, "UseForHull").transform,
-            SendToCargoButton = (RectTransform)Build.Button(resourceMenu, resourceMenu, "SendToCargo").transform,
-            SplitButton = (RectTransform)Build.Button(resourceMenu, ship, "ShowPopupSplit", "Split").transform,
+            UseFuelButton = (RectTransform)MenuButton(resourceMenu, resourceMenu, "UseForFuel").transform,
+            UseOxygenButton = (RectTransform)MenuButton(resourceMenu, resourceMenu, "UseForOxygen").transform,
+            UseHullButton = (RectTransform)MenuButton(resourceMenu, resourceMenu, "UseForHull").transform,
+            SendToCargoButton = (RectTransform)MenuButton(resourceMenu, resourceMenu, "SendToCargo").transform,
+            SplitButton = (RectTransform)MenuButton(resourceMenu, ship, "ShowPopupSplit", "Split").transform,
             CanvasGroup = Build.Add<CanvasGroup>(resourceMenu.gameObject)
         };
         view.ContextuelTechnologyMenu = Build.Make<ContextualMenu>(view.CanvasModal, "ContextuelTechnologyMenu", false);
@@ -113,13 +119,40 @@ public static partial class Scenes
         technologyMenu.Animator = Build.Add<Animator>(technologyMenu.gameObject);
         technologyMenu.uiTechnology = new ContextualMenu.UITechnology
         {
-            RepairButton = (RectTransform)Build.Button(technologyMenu, technologyMenu, "RepareTechnology", "Repair").transform,
-            RepairOmegaButton = (RectTransform)Build.Button(technologyMenu, technologyMenu, "RepareTechnologyWithOmega", "RepairOmega").transform,
+            RepairButton = (RectTransform)MenuButton(technologyMenu, technologyMenu, "RepareTechnology", "Repair").transform,
+            RepairOmegaButton = (RectTransform)MenuButton(technologyMenu, technologyMenu, "RepareTechnologyWithOmega", "RepairOmega").transform,
             CanvasGroup = Build.Add<CanvasGroup>(technologyMenu.gameObject)
         };
+        technologyMenu.uiTechnology.ResourceRepairIcon = Costs(technologyMenu, "Repair", out technologyMenu.uiTechnology.ResourceRepairText);
+        technologyMenu.uiTechnology.ResourceDismantleIcon = Costs(technologyMenu, "Dismantle", out technologyMenu.uiTechnology.ResourceDismantleText);
         Build.Add<SizeFitter>(technologyMenu.uiTechnology.RepairOmegaButton.gameObject);
-        Build.Button(technologyMenu, technologyMenu, "DismantleTechnology", "Dismantle");
-        Build.Button(technologyMenu, technologyMenu, "ShowTechnologyInformations", "Information");
+        MenuButton(technologyMenu, technologyMenu, "DismantleTechnology", "Dismantle");
+        MenuButton(technologyMenu, technologyMenu, "ShowTechnologyInformations", "Information");
+        foreach (ContextualMenu menu in new[] { resourceMenu, technologyMenu })
+        {
+            AnimationEvents.On(menu, "Hide", 0.25f, menu, "Hide");
+        }
+    }
+
+    /// <summary>
+    /// Two cost icons, each holding its quantity, so that a hidden icon hides its quantity too.
+    /// </summary>
+    private static Image[] Costs(Component parent, string name, out Text[] quantities)
+    {
+        Image[] icons = { Build.Make<Image>(parent, name + "Cost0"), Build.Make<Image>(parent, name + "Cost1") };
+        quantities = new[] { Build.Label(icons[0], name + "Tons"), Build.Label(icons[1], name + "Tons") };
+        return icons;
+    }
+
+    /// <summary>
+    /// A context menu's button: the menu hides, keeping the selection, before the action runs; the
+    /// hide animation's end deactivates it.
+    /// </summary>
+    private static Button MenuButton(ContextualMenu menu, Component target, string method, string name = null)
+    {
+        Button button = Build.Button(menu, menu, "HideContextualMenu:false", name ?? method);
+        Build.Wire(button.onClick, target, method);
+        return button;
     }
 
     /// <summary>
@@ -220,7 +253,9 @@ public static partial class Scenes
         main.ui.PopupEndOfDemo = Build.Make<Popup>(view.CanvasModal, "PopupEndOfDemo", false);
         Popup(main.ui.PopupEndOfDemo).text = "End of demo";
         main.ui.NumeroBuild = Build.Label(main.ui.PausePanel, "Version");
-        main.ui.WarningIcon = Build.Child(main, "WarningIcon", false).transform;
+        Text warning = Build.Make<Text>(main, "WarningIcon", false);
+        warning.text = "!";
+        main.ui.WarningIcon = warning.transform;
         main.ui.ProgressSaved = Build.Make<Animator>(main, "ProgressSaved");
     }
 }

@@ -22,7 +22,10 @@ public static partial class Scenes
         Popup(scan);
         Build.Button(scan, scan, "Hide", "Close");
         scan.ui = new PopupGeoScan.UI { ResourceIcon = new List<Image>(), ResourceValue = new List<Text>() };
-        for (int i = 0; i < 8; i++)
+        Text anomaly = Build.Label(scan, "Anomaly");
+        anomaly.text = "Artifact";
+        scan.ui.PanelAnomaly = anomaly.rectTransform;
+        for (int i = 0; i < 14; i++)
         {
             scan.ui.ResourceIcon.Add(Build.Make<Image>(scan, "Resource" + i));
             scan.ui.ResourceValue.Add(Build.Label(scan.ui.ResourceIcon[i], "Value"));
@@ -90,13 +93,13 @@ public static partial class Scenes
         DrillView drill = Build.Make<DrillView>(view.CanvasModal, "DrillView");
         view.DrillView = drill;
         drill.ui = new DrillView.UI { PopupDrill = Depth<PopupDrill>(drill, "PopupDrill") };
-        Build.Button(drill.ui.PopupDrill, drill, "Drill");
+        Build.Wire(Build.Button(drill.ui.PopupDrill, drill, "Drill").onClick, drill, "HidePopupDrill");
         Build.Wire(Build.Button(drill.ui.PopupDrill, drill, "HidePopupDrill", "Cancel").onClick, drill, "ShowPanel");
         ProbeView probe = Build.Make<ProbeView>(view.CanvasModal, "ProbeView");
         view.ProbeView = probe;
         probe.PopupProbe = Depth<PopupProbe>(probe, "PopupProbe");
-        Build.Button(probe.PopupProbe, probe, "LaunchProbe", "Probe");
-        Build.Button(probe.PopupProbe, probe.PopupProbe, "Hide", "Cancel");
+        Build.Wire(Build.Button(probe.PopupProbe, probe, "LaunchProbe", "Probe").onClick, probe, "HidePopupProbe");
+        Build.Wire(Build.Button(probe.PopupProbe, probe, "HidePopupProbe", "Cancel").onClick, probe, "ShowPanel");
 
         LandView land = View<LandView>(canvas, "LandView", false);
         view.LandView = land;
@@ -145,6 +148,8 @@ public static partial class Scenes
         for (int i = 0; i < 12; i++)
         {
             garden.ui.ResourceIcons[i] = Build.Add<Image>(Build.Button(garden.ui.GiveResourceDialogue, garden, "SelectResource:" + i, "Resource" + i).gameObject);
+            garden.ui.ResourceIcons[i].color = Color.gray;
+            garden.ui.ResourceIcons[i].gameObject.SetActive(false);
         }
         Build.Button(garden.ui.GiveResourceDialogue, garden, "GiveResource", "Give");
         Build.Button(garden.ui.GiveResourceDialogue, garden, "RewardTradeCancelled", "Cancel");
@@ -155,6 +160,7 @@ public static partial class Scenes
         garden.ui.Animator = Build.Add<Animator>(garden.gameObject);
         AnimationEvents.On(garden, "GardenPlanet_DialogueReload", 0.3f, garden, "ResolveDiplomacy");
         AnimationEvents.On(garden, "GardenPlanet_PlayerDialogueShow", 0.3f, garden, "EndPlayerDialogueShow");
+        AnimationEvents.On(garden, "GardenPlanet_DialogueHide", 0.3f, garden, "EndHideDialogues");
 
         foreach (KeyValuePair<UnityEngine.Events.UnityEvent, bool> landing in _landings)
         {
@@ -165,6 +171,28 @@ public static partial class Scenes
         SpaceStationView station = View<SpaceStationView>(canvas, "SpaceStationView", false);
         view.SpaceStationView = station.transform;
         station.ui = new SpaceStationView.UI { StationButton = Build.Button(station, station, "DeliverRessource", "Deliver") };
+
+        AbandonedSpaceShipView derelict = View<AbandonedSpaceShipView>(canvas, "AbandonedSpaceShipView", false);
+        view.AbandonedSpaceShipView = derelict.transform;
+        derelict.ui = new AbandonedSpaceShipView.UI { Animator = Build.Add<Animator>(derelict.gameObject) };
+        derelict.ui.OtherSpaceShipPlaceHolder = Build.Child(derelict, "Derelict").transform;
+        derelict.ui.OtherSpaceShipPlaceHolder.localPosition = new Vector3(100, 50, 0);
+        derelict.ui.OtherSpaceShipPlaceHolderPosition = Build.Make<SpriteRenderer>(derelict, "DerelictImage").transform;
+        derelict.ui.SpaceShipCargoPlaceHolder = Build.Child(derelict, "PlayerCargo").transform;
+        derelict.ui.SpaceShipCargoPlaceHolder.localPosition = new Vector3(730, 50, 0);
+        Zone(derelict, "CargoZone", new Vector2(915, 465), new Vector2(1100, 350));
+        derelict.ui.SpecsSpaceShip = Specs(Build.Child(derelict, "PlayerSpecs").transform);
+        derelict.ui.SpecsOtherSpaceShip = Specs(Build.Child(derelict, "DerelictSpecs").transform);
+        derelict.ui.PanelButtons = Build.Make<Panel>(derelict, "PanelButtons");
+        derelict.ui.PanelButtons.Show();
+        derelict.ui.ButtonShowCargo = Build.Button(derelict.ui.PanelButtons, derelict, "ShowCargo").transform;
+        derelict.ui.ButtonTakeOver = Build.Button(derelict.ui.PanelButtons, derelict, "ShowPopupBoard", "TakeOver").transform;
+        derelict.ui.PanelCargoButtons = Build.Make<Panel>(derelict, "PanelCargoButtons");
+        Build.Buttons(derelict.ui.PanelCargoButtons, derelict, "TransferAllOtherToPlayer", "TransferAllPlayerToOther", "DismantleOtherSpaceShip", "DismantlePlayerSpaceShip", "HideCargo");
+        derelict.ui.PopupBoard = Build.Make<Popup>(derelict, "PopupBoard", false);
+        Popup(derelict.ui.PopupBoard);
+        Build.Button(derelict.ui.PopupBoard, derelict, "TakeOverTheShip", "Board");
+        Build.Button(derelict.ui.PopupBoard, derelict, "HidePopupBoard", "Cancel");
     }
 
     /// <summary>
@@ -178,6 +206,7 @@ public static partial class Scenes
         popup.ui.Slider = Build.Make<Slider>(popup, "Depth");
         popup.ui.Slider.wholeNumbers = true;
         popup.ui.Slider.maxValue = 10;
+        popup.ui.Slider.value = 5;
         popup.ui.Slider.onValueChanged.AddPersistentListener(popup.Slider_ValueChanged);
         popup.ui.Description = popup.Description;
         popup.ui.FuelText = Build.Label(popup, "Fuel");
@@ -193,11 +222,5 @@ public static partial class Scenes
         popup.IsPopupWithChoices = withChoices;
         popup.ui = new PopupAdventure.UI { ButtonsPanel = Build.Child(popup, "Buttons").transform };
         return popup;
-    }
-
-    private static void Tutorial(TutorialView tutorial, View view)
-    {
-        tutorial.Steps = new List<TutorialView.TutorialStep>();
-        tutorial.gameObject.SetActive(false);
     }
 }

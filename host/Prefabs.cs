@@ -89,14 +89,13 @@ public static class Prefabs
 
     /// <summary>
     /// A cargo stack: pressed and released through its event trigger, dragged with a 2D circle that
-    /// the interaction zones feel.
+    /// the interaction zones feel while the moving layer's Rigidbody2D carries it.
     /// </summary>
     private static void ResourceItem(GameObject go)
     {
         ResourceItem item = go.AddComponent<ResourceItem>();
         item.ui = new ResourceItem.UI { ResourceItemIcon = go.AddComponent<Image>(), Text = Build.Make<Text>(go.transform, "Text"), DropIcon = Build.Make<Image>(go.transform, "DropIcon", false) };
         go.AddComponent<CircleCollider2D>().radius = 30;
-        go.AddComponent<Rigidbody2D>();
         Build.Trigger(go, EventTriggerType.PointerDown, item, "PointerDown");
         Build.Trigger(go, EventTriggerType.PointerUp, item, "PointerUp");
     }
@@ -129,8 +128,8 @@ public static class Prefabs
 
     /// <summary>
     /// A ship, or its mini model on the map (path ending in Mini). The full ship's slots, stats
-    /// and maintenance come from its inspector values; its slots sit two levels below the ship
-    /// and are laid out in the ship view by their grid indexes.
+    /// and maintenance come from its inspector values; its slots sit in its cargo (Cargo/Slots),
+    /// which the derelict view moves beside the other ship, laid out by their grid indexes.
     /// </summary>
     private static void SpaceShip(GameObject go, string path)
     {
@@ -144,7 +143,7 @@ public static class Prefabs
         }
         ship.ui.SpaceShipImage = Build.Make<Image>(go.transform, "SpaceShipImage").transform;
         ship.ui.Cargo = Build.Child(go, "Cargo").transform;
-        ship.ui.Slots = Build.Child(go, "Slots").transform;
+        ship.ui.Slots = Build.Child(ship.ui.Cargo, "Slots").transform;
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>(path).text, ship);
         for (int i = 0; i < ship.ui.ListEmptySlot.Count; i++)
         {

@@ -100,7 +100,9 @@ public static class Program
                 Engine.Run(ParseFloat(argument));
                 return true;
             case "quit":
+                // The player closes the app, also on iOS where Application.Quit does nothing.
                 Application.Quit();
+                Engine.QuitRequested = true;
                 return true;
             default:
                 return false;

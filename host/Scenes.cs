@@ -60,6 +60,8 @@ public static partial class Scenes
         Build.Add<BundleIdentificator>(managers);
         Build.Add<Android_GooglePlayGamesManager>(managers);
         Build.Add<IOS_GameCenterManager>(managers);
+        // Its Start gives MainMenu.Start the save file's path, for Continue.
+        Build.Add<SaveManager>(managers);
 
         View view = Build.Add<View>(Build.Root("View"), false);
         view.IsMainMenu = true;
@@ -94,7 +96,9 @@ public static partial class Scenes
         Popup(newGame);
         Build.Button(newGame, newGame, "ChangeDifficulty:-1", "Easy");
         Build.Button(newGame, newGame, "ChangeDifficulty:1", "Normal");
-        Build.Buttons(newGame, newGame, "ToggleTutorial", "ToggleCemetry", "Cancel");
+        Build.Button(newGame, newGame, "ToggleTutorial", "Tutorial");
+        Build.Button(newGame, newGame, "ToggleCemetry", "Cemetery");
+        Build.Button(newGame, newGame, "Cancel");
         Build.Wire(Build.Button(newGame, newGame, "Apply", "Play").onClick, menu, "NewGameImmediate");
         menu.ui.PopupNewGame = newGame;
         menu.ui.PopupConfirmAction = Confirm(canvas);

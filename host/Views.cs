@@ -24,6 +24,10 @@ public static class Views
                 break;
             case "FirstContactBlue":
                 view = Speakers<FirstContactBlueView>(go, "Show", player, other);
+                // Step 10 is the attack: the player's line, a white flash, and the line again
+                // before the last one.
+                AnimationEvents.On(view, "Show", 0f, view, "PlaySoundShocked", null, 10);
+                AnimationEvents.On(view, "Show", 1f, view, "EndWhiteFade", null, 10);
                 break;
             case "LegacyRed":
                 view = Speakers<LegacyRedView>(go, null, player, other);
@@ -44,6 +48,7 @@ public static class Views
                 view = Speakers<YellowEndingView>(go, null, player, other);
                 break;
             case "GameOver":
+                go.GetComponent<ViewConfiguration>().KeepPreviousView = false;
                 player.text = "Game over";
                 Forward forward = go.AddComponent<Forward>();
                 forward.Target = typeof(MainView).Name;

@@ -32,6 +32,8 @@ public class GameplayManager : MonoBehaviour
     public SpaceShipType StartSpaceShip;
     public List<TechnologyType> StartKnownTechnologies;
     public List<TechnologyType> StartTechnologies;
+    [Tooltip("Cargo slot of each start technology; the tutorial points at the empty ones")]
+    public List<int> StartTechnologySlots;
     public List<ResourceComposition> StartResources;
 
     [Header("Rules")]
@@ -369,6 +371,11 @@ public class GameplayManager : MonoBehaviour
     {
         MainView.Instance.HidePausePanel();
         Player.GameOver = GameOverType.GiveUp;
+        // Given up in the ship view, no view change comes to load its summary.
+        if (View.Instance.CurrentView == View.Instance.SpaceShipView.transform)
+        {
+            View.Instance.SpaceShipView.LoadView();
+        }
         MainView.Instance.ShowSpaceShipView();
     }
 

@@ -70,8 +70,6 @@ public class OrbitalViewRocky : MonoBehaviour
 				// the orbit object is reselected. Renaming AfterTerraformation breaks this call.
 				Invoke("AfterTerraformation", 2f);
 				PlanetInfo planetInfo = GameplayManager.Instance.Player.SelectedSpatialObjectInfo as PlanetInfo;
-				// The selected planet becomes a garden planet, but its new rendering index is
-				// still drawn from the Rocky pool.
 				planetInfo.Type = SpatialObjectType.GardenPlanet;
 				if (GameplayManager.Instance.Player.CurrentStar.Index == GameplayManager.Instance.PositionYellowObjective)
 				{
@@ -81,8 +79,8 @@ public class OrbitalViewRocky : MonoBehaviour
 				}
 				else
 				{
-					planetInfo.IndexRendering = PlanetTexture.Instance.GetRandomIndex(PlanetType.Rocky);
-					RenderingPlanet3D rendering = PlanetTexture.Instance.GetRendering(PlanetType.Rocky, planetInfo.IndexRendering);
+					planetInfo.IndexRendering = PlanetTexture.Instance.GetRandomIndex(PlanetType.Garden);
+					RenderingPlanet3D rendering = PlanetTexture.Instance.GetRendering(PlanetType.Garden, planetInfo.IndexRendering);
 					// The background index is drawn from the surfaces of the newly chosen
 					// rendering.
 					planetInfo.IndexBackground = Dice.Range(0, rendering.Surfaces.Count);

@@ -89,18 +89,19 @@ public class Player
     }
 
     /// <summary>
-    /// Runs at the end of GalaxyView.InitGame. A loaded game keeps what SaveManager restored; a new
-    /// game resets the run and builds the starting ship. CurrentStar, Seed and the tutorial flag
-    /// are set by then and stay as they are.
+    /// Runs at the end of GalaxyView.InitGame. A loaded game keeps what SaveManager restored and
+    /// only shows its gauges; a new game resets the run and builds the starting ship. CurrentStar,
+    /// Seed and the tutorial flag are set by then and stay as they are.
     /// </summary>
     public void Init()
     {
+        GameplayManager gameplay = GameplayManager.Instance;
         if (IsLoadingGame)
         {
+            gameplay.SetGaugeValues(Fuel, Oxygen, Hull);
             return;
         }
 
-        GameplayManager gameplay = GameplayManager.Instance;
         _gameOver = GameOverType.None;
         LastChanceUsed = 0;
         IsNightBeaconGreenViewed = IsFirstContactBlueViewed = IsLegacyRedViewed = IsSOSYellowViewed = false;
@@ -121,9 +122,9 @@ public class Player
         {
             SpaceShip.AddResource(resource.ResourceType, resource.Quantity);
         }
-        foreach (TechnologyType technologyType in gameplay.StartTechnologies)
+        for (int i = 0; i < gameplay.StartTechnologies.Count; i++)
         {
-            SpaceShip.CreateTechnologyItem(technologyType);
+            SpaceShip.CreateTechnologyItem(gameplay.StartTechnologies[i], gameplay.StartTechnologySlots[i]);
         }
 
         gameplay.SetGaugeValues(100, 100, 100);

@@ -39,7 +39,6 @@ public class PopupOptions : Popup
 	public string[] Languages	= new string[5] {"Français", "English", "русский", "Deutsch", "Español"};
 
 	private int _indexLanguage;
-	private int _indexQuality;
 	private int _indexResolution;
 
 	private Parameters _previousParameters;
@@ -65,7 +64,7 @@ public class PopupOptions : Popup
 	{
 		// Re-translates the quality labels after a language change.
 		Qualities					= new string[2] {LanguageDictionary.Instance.GetInterfaceDesc("normalQuality"), LanguageDictionary.Instance.GetInterfaceDesc("highQuality")};
-		ui.QualityText.text			= Qualities[_indexQuality];
+		ui.QualityText.text			= Qualities[GameplayManager.Instance.Parameters.IndexQuality];
 	}
 			
 	public void Apply()

@@ -175,7 +175,7 @@ public class ResourceFoundView : MonoBehaviour
 
     private void ChangeViewExtern()
     {
-        if (GameplayManager.Instance.Player.SelectedSpatialObjectInfo.Type == SpatialObjectType.Asteroid)
+        if (GameplayManager.Instance.Player.SelectedSpatialObjectInfo.Type == SpatialObjectType.GasPlanet)
         {
             View.Instance.OrbitalView.gameObject.GetComponent<ViewConfiguration>().ChangeView();
         }

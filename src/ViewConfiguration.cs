@@ -44,6 +44,11 @@ public class ViewConfiguration : MonoBehaviour
         view.CurrentView = transform;
         view.CurrentViewConfiguration = this;
         gameObject.SetActive(true);
+        // The main button of the view entered is disabled by its caller, after this.
+        if (MainView.Instance != null)
+        {
+            MainView.Instance.DisableMainButton(null);
+        }
 
         ScreenTransition transition = ScreenTransitions.Find(t => t.PreviousView == previous) ?? ScreenTransitions.Find(t => t.PreviousView == null);
         Action load = delegate

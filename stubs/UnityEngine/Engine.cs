@@ -561,8 +561,10 @@ namespace UnityEngine
             if (op != null) op.Complete();
         }
 
+        /// <summary>Ignored on iOS, as Unity does: there the OS closes the app.</summary>
         internal static void Quit()
         {
+            if (Platform == RuntimePlatform.IPhonePlayer) return;
             QuitRequested = true;
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 if (!b.m_Destroyed && b.m_Awoken) CallMessage(b, "OnApplicationQuit");
@@ -604,7 +606,7 @@ namespace UnityEngine
             Application.s_LoadedLevel = -1;
             Application.s_LoadedLevelName = "";
             Errors.Clear();
-            Social.ReportedProgress.Clear();
+            Social.Reset();
             Cloud.Analytics.UnityAnalytics.Events.Clear();
         }
 

@@ -51,12 +51,19 @@ namespace UnityEngine
             }
         }
 
-        static readonly LocalUser s_LocalUser = new LocalUser();
+        static LocalUser s_LocalUser = new LocalUser();
 
         /// <summary>Stand-in: every ReportProgress call as (achievement id, progress).</summary>
         public static readonly List<KeyValuePair<string, double>> ReportedProgress = new List<KeyValuePair<string, double>>();
 
         public static ILocalUser localUser => s_LocalUser;
+
+        /// <summary>A new start: signed out, nothing reported.</summary>
+        internal static void Reset()
+        {
+            s_LocalUser = new LocalUser();
+            ReportedProgress.Clear();
+        }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {

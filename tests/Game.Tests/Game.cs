@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -14,9 +16,15 @@ public static class Game
 {
     public static string Folder;
 
-    public static void Start(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool keepData = false)
+    public static void Start(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool keepData = false, float seconds = 3)
     {
         Engine.Reset();
+        // The same draws every run: the galaxy, the adventures and their order.
+        UnityEngine.Random.seed = 1;
+        foreach (FieldInfo pool in typeof(AdventureReader).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.FieldType == typeof(List<int>)))
+        {
+            ((List<int>)pool.GetValue(null)).Clear();
+        }
         if (!keepData)
         {
             Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -27,8 +35,13 @@ public static class Game
         Engine.Platform = platform;
         Engine.QuitRequested = false;
         typeof(SteamManager).GetField("s_EverInialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        // A new start has no handlers left from the scenes of an earlier one.
+        foreach (FieldInfo handlers in typeof(Soomla.Profile.ProfileEvents).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+        {
+            handlers.SetValue(null, null);
+        }
         Scenes.Start();
-        Engine.Run(3);
+        Engine.Run(seconds);
     }
 
     /// <summary>

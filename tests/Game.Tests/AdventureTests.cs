@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Xml;
+using Assets.Code.Model;
+using Assets.Code.Model.SolarSystem;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.Cloud.Analytics;
+using Xunit;
+
+/// <summary>
+/// Adventures, cut-scenes, endings, saving, the tutorial, the pause menu, services and music, run
+/// from the start; then the rules they rest on.
+/// </summary>
+public class AdventureTests
+{
+    private static Player P => GameplayManager.Instance.Player;
+
+    private static void QuickGame(bool debugMode = false)
+    {
+        Scenes.WithDebugMode = debugMode;
+        Game.QuickGame();
+        Scenes.WithDebugMode = false;
+        Game.Type("wait 5");
+    }
+
+    private static void Travel(string star) => Game.Type("press " + star, "press Travel", "wait 4");
+
+    /// <summary>
+    /// Presses each control in turn, a second apart, as a line or a view takes to show.
+    /// </summary>
+    private static void Press(params string[] controls)
+    {
+        foreach (string control in controls)
+        {
+            Game.Type("press " + control, "wait 1");
+        }
+    }
+
+    private static void Next(int count) => Press(Enumerable.Repeat("Next", count).ToArray());
+
+    private static int Tons(ResourceType type) => P.SpaceShip.GetResources().Where(r => r.Resource.Type == type).Sum(r => r.Tons);
+
+    [Fact]
+    public void AnAdventureOffersTheChoicesItsConditionsAllowAndDrawsTheChosenResults()
+    {
+        QuickGame(true);
+        DebugMode.Instance.NextAdventureId = 20;
+        Travel("Star1");
+        string alien = Data.Instance.Words.Find(w => w.Human == "DONNER").Alien;
+        Assert.Contains("A trading post. A voice: " + alien + " ", Game.Screen);
+        Assert.Contains("] Give iron\n", Game.Screen);
+        Assert.DoesNotContain("Give copper", Game.Screen);
+
+        Press("Give iron", "Ok");
+        Assert.Contains("Resources lost\nValue: Iron\nOxygen gained\nValue: 20\n", Game.Screen);
+        Assert.Equal((11, 100), (Tons(ResourceType.Iron), P.Oxygen));
+
+        Game.Type("press Ok", "wait 2");
+        Assert.Same(View.Instance.SolarSystemView.transform, View.Instance.CurrentView);
+        Assert.True(System.IO.File.Exists(SaveManager.SaveFilePath));
+    }
+
+    [Fact]
+    public void TheFourCutScenesRunToTheirEndWithTheirRewardsLossesAndObjectives()
+    {
+        QuickGame();
+        GameplayManager.Instance.NightBeaconGreen = GameplayManager.Instance.FirstContactBlue = 1;
+        Travel("Star1");
+        Next(11);
+        Game.Type("press Ok", "wait 6");
+        Assert.Contains(P.ListKnownTechnologies, t => t == TechnologyType.SpaceFolderMk2 || t == TechnologyType.SpaceFolderMk3);
+        Assert.True(GalaxyView.Instance.ui.GreenArrow.gameObject.activeSelf);
+
+        int cargo = P.SpaceShip.GetResources().Sum(r => r.Tons);
+        Travel("Star2");
+        Next(12);
+        Assert.Contains("PlayerDialogue: They took what they wanted. I am alive.\n", Game.Screen);
+        Assert.Contains("Technology forgotten", Game.Screen);
+        Game.Type("press Ok", "wait 6");
+        Assert.True(P.SpaceShip.GetResources().Sum(r => r.Tons) < cargo);
+        Assert.Equal(2, P.SpaceShip.GetTechnologies().Count(t => !t.IsWorking));
+        Assert.True(GalaxyView.Instance.ui.BlueArrow.gameObject.activeSelf);
+
+        P.SelectedSpatialObjectInfo = new SpaceStationInfo { Type = SpatialObjectType.SpaceStationLegacy };
+        View.Instance.SpaceStationView.GetComponent<ViewConfiguration>().ChangeView();
+        Game.Type("wait 1", "press Deliver", "wait 1");
+        Next(16);
+        Game.Type("press Ok", "wait 3");
+        Assert.True(P.IsLegacyRedViewed);
+        Assert.Contains(TechnologyType.WormholeGenerator, P.ListKnownTechnologies);
+        Assert.Contains(TechnologyType.DeathSeed, P.ListKnownTechnologies);
+
+        AbandonnedSpaceShipInfo arche = new AbandonnedSpaceShipInfo { SpaceShipType = SpaceShipType.Arche, ListSlotItem = new List<SlotItem>() };
+        P.CurrentStar.AddSpatialObjectInfo(arche);
+        P.IndexOrbitSpatialObject = arche.Index;
+        P.SelectedSpatialObjectInfo = arche;
+        View.Instance.AbandonedSpaceShipView.GetComponent<ViewConfiguration>().ChangeView();
+        Game.Type("wait 1");
+        Next(11);
+        Game.Type("wait 2");
+        Assert.True(P.IsSOSYellowViewed && GalaxyView.Instance.ui.YellowArrow.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void EachEndingEndsTheGameWithItsBonus()
+    {
+        foreach (string ending in new[] { "Green", "Blue", "Red", "Yellow" })
+        {
+            QuickGame();
+            object prefab = typeof(RenderingReferenceData).GetField("Prefab" + ending + "Ending").GetValue(RenderingReference.Instance.RenderingData);
+            View.Instance.InstantiateView(((ResourceReferenceViewConfiguration)prefab).Reference);
+            for (int i = 0; i < 20 && Game.Screen.Contains("[Next]"); i++)
+            {
+                Next(1);
+            }
+            Game.Type("wait 6");
+            Assert.Equal(ending + "Ending", P.GameOver.ToString());
+            Assert.Contains("Game over", Game.Screen);
+            Assert.True(PlayerPrefs.GetInt("CurrentScore") >= 10000);
+        }
+    }
+
+    [Fact]
+    public void RunningOutOfFuelAfterTheLastChanceLeavesTheShipToTheCemeteryOfLaterGames()
+    {
+        QuickGame(true);
+        DebugMode.Instance.NoAdventure = true;
+        GameplayManager.Instance.SetGaugeValues(2, 100, 100);
+        Travel("Star1");
+        Assert.Contains("Last chance", Game.Screen);
+        Assert.Equal((GameOverType.None, 2), (P.GameOver, P.Fuel));
+
+        Travel("Star2");
+        Assert.Equal(GameOverType.OutOfFuel, P.GameOver);
+        Assert.Contains("Title: Out of fuel", Game.Screen);
+        Game.Type("press Ok", "wait 2");
+        int score = PlayerPrefs.GetInt("CurrentScore");
+        Assert.Contains("Score: " + score, Game.Screen);
+        Assert.True(SteamUserStats.GetStoredScore("Best astronauts") >= score);
+        Assert.Contains("<DerivingItem StarIdx=\"2\">", PlayerPrefs.GetString("Cemetery"));
+
+        Game.Type("quit");
+        Game.Start(keepData: true);
+        Game.Type("press NewGame", "press Cemetery", "press Tutorial", "press Play", "wait 3", "press Skip", "wait 8");
+        Star star = GalaxyView.Instance.Stars[2];
+        star.CreateSolarSystem();
+        Assert.Contains(star.ListSpatialObjectInfos, i => i is AbandonnedSpaceShipInfo ship && ship.IsUserGenerated && ship.Fuel == 0);
+    }
+
+    private static string Run()
+    {
+        return string.Join(";", P.Seed, P.CurrentStar.Index, string.Concat(GalaxyView.Instance.Stars.Select(s => (int)s.Type)), P.SpaceShip.Type,
+            string.Join(",", P.SpaceShip.GetSlotItems().Select(i => i.IndexSlot + Controls.Label(i.gameObject))), string.Join(",", P.ListKnownTechnologies),
+            P.Fuel, P.Oxygen, P.Hull, MainView.Instance.ui.FuelValue.text, string.Join(",", P.ListKnownWords), P.LastChanceUsed);
+    }
+
+    [Fact]
+    public void ContinueRestoresTheGameSavedAfterAnAdventure()
+    {
+        QuickGame(true);
+        DebugMode.Instance.NextAdventureId = 4;
+        P.SpaceShip.GetTechnology(TechnologyType.Drill).SetOutOfService();
+        GameplayManager.Instance.SetGaugeValues(2, 80, 60);
+        Travel("Star1");
+        Press("Listen", "Ok", "Ok");
+        string saved = Run();
+        Assert.Contains("AMI;1", saved);
+
+        Game.Type("quit");
+        Game.Start(keepData: true);
+        Game.Type("press Continue", "wait 8");
+        Assert.Equal(saved, Run());
+    }
+
+    [Fact]
+    public void TheTutorialOfANewGameRunsStepByStepToItsEnd()
+    {
+        Game.Start();
+        Game.Type("press NewGame", "press Play", "wait 3", "press Skip", "wait 8");
+        Assert.Contains("Welcome aboard", Game.Screen);
+        Press("Next", Controls.Name(SolarSystemView.Instance.ListSpatialObjects[1].gameObject), "Orbit");
+        Assert.Contains("Technology required", Game.Screen);
+        Press("Ok", "SpaceShip", "Slot5", "Next", "Repair", "Ok");
+        Game.Type("down Slot0/ResourceItem(Clone)", "mouse MaintenanceFuel", "wait 0.3", "up", "wait 4");
+        Assert.Equal((100, 10), (P.Fuel, TutorialView.Instance.CurrentStep - 1));
+        Press("Next", "Next", "Next", "Next", "SolarSystem", "Next", "Orbit", "Next", "Next", "Next", "Next");
+        Game.Type("wait 5");
+        Assert.Contains("A space station", Game.Screen);
+        Press("Next", "Ok", "Next", "SpaceShip", "Next", "Slot6", "Next", "Next", "Next", "Slot9", "Close", "Slot3", "Slot4", "Next", "SpaceFolder/Build",
+            "Next", "Next", "Next", "Next", "Star1", "Travel");
+        Game.Type("wait 4");
+        Assert.Equal(TechnologyType.SpaceFolder, P.SpaceShip.ui.ListEmptySlot[4].GetComponentInChildren<TechnologyItem>(true).Technology.Type);
+        Assert.Equal((42, false, false, 1), (TutorialView.Instance.CurrentStep, P.IsPlayingTutorial, TutorialView.Instance.gameObject.activeSelf, P.CurrentStar.Index));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ThePauseMenuOpensTheOptionsTheDebugPopupAndGivesUp()
+    {
+        QuickGame(true);
+        GameplayManager.Instance.SetGaugeValues(50, 50, 50);
+        Game.Type("key Escape", "press Options");
+        Assert.Contains("[MusicVolume]", Game.Screen);
+        Press("Cancel", "Debug", "FillGauges", "Hide");
+        Game.Type("key Escape", "wait 1");
+        Assert.Equal((100, false), (P.Hull, MainView.Instance.ui.PausePanel.IsVisible));
+
+        Game.Type("key Escape", "press GiveUp", "wait 2");
+        Assert.Equal(GameOverType.GiveUp, P.GameOver);
+        Assert.Contains("Score: " + PlayerPrefs.GetInt("CurrentScore"), Game.Screen);
+    }
+
+    [Fact]
+    public void AchievementsScoreAndAnalyticsReachTheirServices()
+    {
+        QuickGame();
+        Assert.Equal(new[] { "GameDuration", "StartGame" }, UnityAnalytics.Events.Select(e => e.Key).Skip(1));
+        GameplayManager.Instance.NightBeaconGreen = 1;
+        Travel("Star1");
+        Assert.Contains(new KeyValuePair<string, double>("achievement_cut_scene_night_beacon", 100), Social.ReportedProgress);
+        GameplayManager.Instance.Parameters.EasyGame = true;
+        Game.Type("press Pause", "press GiveUp", "wait 1");
+        Assert.Equal(PlayerPrefs.GetInt("CurrentScore"), SteamUserStats.GetStoredScore("Best Astronauts (Easy)"));
+    }
+
+    [Fact]
+    public void TheMusicFollowsTheGameAndTheOptionsSwitchTheSounds()
+    {
+        Game.Start();
+        Assert.Equal("Music/TitleMusic", Audio.Instance.CurrentAudioSource.clip.name);
+        QuickGame(true);
+        DebugMode.Instance.NextAdventureId = 1;
+        SoundReferenceData sound = SoundReference.Instance.SoundData;
+        foreach (AudioClip clip in Data.Instance.SolarSystems.SelectMany(s => s.Playlist.Musics).Concat(sound.GardenPlaylist.Musics).Concat(new[] { sound.CinematicMusic, sound.GameOverMusic }))
+        {
+            clip.length = 600;
+        }
+        Assert.Equal(sound.AmbienceMusic, Audio.Instance.CurrentAudioSource.clip);
+        GameplayManager.Instance.NightBeaconGreen = 2;
+        Travel("Star1");
+        Press("Leave", "Ok");
+        Assert.Contains(Audio.Instance.CurrentAudioSource.clip, Data.Instance.SolarSystems.Find(s => s.Type == P.CurrentStar.Type).Playlist.Musics);
+        Game.Type("press Galaxy", "wait 1");
+        Travel("Star2");
+        Assert.Equal(sound.CinematicMusic, Audio.Instance.CurrentAudioSource.clip);
+        Next(11);
+        Assert.Equal(sound.Reward.Reference, SoundReference.Instance.AudioSource.lastOneShotClip);
+        Game.Type("press Ok", "wait 2");
+        Assert.Equal(sound.AmbienceMusic, Audio.Instance.CurrentAudioSource.clip);
+
+        Game.Type("press Pause", "press Options", "press Sound");
+        Assert.True(SoundReference.Instance.AudioSource.mute);
+        Game.Type("set SoundVolume 0.5", "press Apply", "press GiveUp", "wait 1");
+        Assert.Equal(sound.GameOverMusic, Audio.Instance.CurrentAudioSource.clip);
+        Game.Type("press Back");
+        Assert.Equal((sound.Tab.Reference, 0.5f, false), (SoundReference.Instance.AudioSource.lastOneShotClip, SoundReference.Instance.AudioSource.volume, SoundReference.Instance.AudioSource.mute));
+    }
+}
