@@ -81,6 +81,7 @@ public class SolarSystemTests
         int[] expected = { P.Fuel - G.ComputeFuelConsumptionTravelToSpatialObject(), P.Oxygen - G.ComputeOxygenConsumptionTravelToSpatialObject(), P.Hull - G.ComputeDamagesOrbitGasPlanet() };
         Type("press Orbit;wait 2");
         Assert.Equal(expected, new[] { P.Fuel, P.Oxygen, P.Hull });
+        Assert.DoesNotContain("[Orbit]", Game.Screen);
         Assert.Contains("[Probe]", Game.Screen);
         Assert.Empty(Engine.Errors);
     }
@@ -203,16 +204,20 @@ public class SolarSystemTests
     }
 
     [Fact]
-    public void TheProbeRefusesADryGasPlanetAndProbesAStar()
+    public void TheProbeSearchesGasPlanetsAndStarsButNotADryOne()
     {
-        PlanetInfo gas = Body<PlanetInfo>(SpatialObjectType.GasPlanet, (p, s) => ((StarInfo)s.ListSpatialObjectInfos[0]).HasResources());
-        gas.ListResourceQuantity.Clear();
+        PlanetInfo gas = Body<PlanetInfo>(SpatialObjectType.GasPlanet, (p, s) => p.HasResources() && ((StarInfo)s.ListSpatialObjectInfos[0]).HasResources());
         Give(0, TechnologyType.Ultraprobe);
-        Type(Orbit(gas) + ";press Probe");
+        Type(Orbit(gas) + ";press Probe;set Depth 2;press PopupProbe/Probe;wait 2");
+        Assert.Contains("Action: " + Text("probe"), Game.Screen);
+        Type("press Leave;wait 2");
+        Assert.Same(V.OrbitalView, V.CurrentView);
+        gas.ListResourceQuantity.Clear();
+        Type("press Probe");
         Assert.Contains(Text("planetDry"), Game.Screen);
 
-        Type("press Ok;press Galaxy;wait 2;press SolarSystem;wait 2;press Star0;press Orbit;wait 2;press Probe;set Depth 2;press PopupProbe/Probe;wait 2");
-        Assert.Contains("Action: " + Text("probe"), Game.Screen);
+        Type("press Ok;press SolarSystem;wait 2;press Star0;press Orbit;wait 2;press Probe;press PopupProbe/Probe;wait 2");
+        Assert.Contains("[FoundSlot0/ResourceItem(Clone)]", Game.Screen);
         Type("press Leave;wait 2");
         Assert.Same(V.OrbitalStarView.transform, V.CurrentView);
         Assert.Empty(Engine.Errors);
@@ -231,7 +236,7 @@ public class SolarSystemTests
         Assert.Same(V.OrbitalBlackHoleView.transform, V.CurrentView);
 
         Move(GalaxyView.Instance.Stars.Find(s => s.IsBlueObjective));
-        Type("press Galaxy;wait 2;press SolarSystem;wait 2;press Star0;press Orbit;wait 2;press DeathSeed;press Yes;wait 2");
+        Type("press SolarSystem;wait 2;press Star0;press Orbit;wait 2;press DeathSeed;press Yes;wait 2");
         Assert.NotNull(Object.FindObjectOfType<BlueEndingView>());
         Assert.False(P.HasResource(ResourceType.Omega));
         Assert.Empty(Engine.Errors);
@@ -269,7 +274,7 @@ public class SolarSystemTests
         Assert.Contains(Text("gainHull"), Game.Screen);
 
         Move(GalaxyView.Instance.Stars.Find(s => s.IsRedObjective));
-        Type("press Ok;press Galaxy;wait 2;" + Orbit(P.CurrentStar.ListSpatialObjectInfos.Last()) + ";press Deliver;wait 2;press Deliver;wait 2");
+        Type("press Ok;" + Orbit(P.CurrentStar.ListSpatialObjectInfos.Last()) + ";press Deliver;wait 2;press Deliver;wait 2");
         Assert.Single(Object.FindObjectsOfType<LegacyRedView>());
         Assert.Contains("[Ok]", Game.Screen);
         Assert.Empty(Engine.Errors);
