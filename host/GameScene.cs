@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,21 +13,14 @@ public static partial class Scenes
 {
     private static void GameScene()
     {
-        GameObject managers = Build.Root("Managers");
+        GameObject managers = Managers(typeof(PopupManager), typeof(SaveManager), typeof(CemeteryManager), typeof(AlienDictionnary), typeof(AchievementManager),
+            typeof(Android_GooglePlayGamesManager), typeof(StatsManager), typeof(AnalyticsManager));
         Build.Add<Data>(Build.Child(managers, "Data"));
         Build.Add<PlanetTexture>(Build.Child(managers, "PlanetTexture"));
         Build.Add<RenderingReference>(managers).RenderingData = Resources.Load<RenderingReferenceData>("RenderingReferenceData");
         SoundReference sound = Build.Add<SoundReference>(managers);
         sound.SoundData = Resources.Load<SoundReferenceData>("SoundReferenceData");
         sound.AudioSource = Build.Add<AudioSource>(managers);
-        Build.Add<PopupManager>(managers);
-        Build.Add<SaveManager>(managers);
-        Build.Add<CemeteryManager>(managers);
-        Build.Add<AlienDictionnary>(managers);
-        Build.Add<AchievementManager>(managers);
-        Build.Add<Android_GooglePlayGamesManager>(managers);
-        Build.Add<StatsManager>(managers);
-        Build.Add<AnalyticsManager>(managers);
         // A development build: it holds DebugMode and shows the pause menu's debug button.
         Debug.isDebugBuild = WithDebugMode;
         if (WithDebugMode)

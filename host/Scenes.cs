@@ -53,15 +53,9 @@ public static partial class Scenes
         Build.Add<Audio>(audio);
         Build.Add<Data>(Build.Root("Data"));
         Build.Add<SteamManager>(Build.Root("SteamManager"));
-        GameObject managers = Build.Root("Managers");
-        Build.Add<PopupManager>(managers);
-        Build.Add<AnalyticsManager>(managers);
-        Build.Add<AchievementManager>(managers);
-        Build.Add<BundleIdentificator>(managers);
-        Build.Add<Android_GooglePlayGamesManager>(managers);
-        Build.Add<IOS_GameCenterManager>(managers);
-        // Its Start gives MainMenu.Start the save file's path, for Continue.
-        Build.Add<SaveManager>(managers);
+        // SaveManager's Start gives MainMenu.Start the save file's path, for Continue.
+        Managers(typeof(PopupManager), typeof(AnalyticsManager), typeof(AchievementManager), typeof(BundleIdentificator),
+            typeof(Android_GooglePlayGamesManager), typeof(IOS_GameCenterManager), typeof(SaveManager));
 
         View view = Build.Add<View>(Build.Root("View"), false);
         view.IsMainMenu = true;
@@ -106,6 +100,19 @@ public static partial class Scenes
         Popup(menu.ui.PopupCredits).text = "Credits";
         Build.Button(menu.ui.PopupCredits, menu.ui.PopupCredits, "Hide", "Close");
         menu.ui.FadeToBlack = Fade(canvas);
+    }
+
+    /// <summary>
+    /// The root of the scene's managers, a component each.
+    /// </summary>
+    private static GameObject Managers(params Type[] types)
+    {
+        GameObject managers = Build.Root("Managers");
+        foreach (Type type in types)
+        {
+            Build.Add(managers, type);
+        }
+        return managers;
     }
 
     /// <summary>

@@ -10,51 +10,50 @@ using UnityEngine.UI;
 /// </summary>
 public static class Views
 {
+    private static readonly Dictionary<string, Type> _speakers = new Dictionary<string, Type>
+    {
+        { "NightBeaconGreen", typeof(NightBeaconGreenView) },
+        { "FirstContactBlue", typeof(FirstContactBlueView) },
+        { "LegacyRed", typeof(LegacyRedView) },
+        { "SOSYellow", typeof(SOSYellowView) },
+        { "GreenEnding", typeof(GreenEndingView) },
+        { "BlueEnding", typeof(BlueEndingView) },
+        { "RedEnding", typeof(RedEndingView) },
+        { "YellowEnding", typeof(YellowEndingView) },
+    };
+
     public static void Build(GameObject go, string name)
     {
-        global::Build.Add<ViewConfiguration>(go).KeepPreviousView = true;
-        Animator animator = go.AddComponent<Animator>();
+        ViewConfiguration configuration = global::Build.Add<ViewConfiguration>(go);
+        go.AddComponent<Animator>();
         Text player = global::Build.Label(go.transform, "PlayerDialogue");
         Text other = global::Build.Label(go.transform, "OtherDialogue");
-        Component view = null;
-        switch (name)
+        if (name == "GameOver")
         {
-            case "NightBeaconGreen":
-                view = Speakers<NightBeaconGreenView>(go, "Show", player, other);
-                break;
-            case "FirstContactBlue":
-                view = Speakers<FirstContactBlueView>(go, "Show", player, other);
-                // Step 10 is the attack: the player's line, a white flash, and the line again
-                // before the last one.
-                AnimationEvents.On(view, "Show", 0f, view, "PlaySoundShocked", null, 10);
-                AnimationEvents.On(view, "Show", 1f, view, "EndWhiteFade", null, 10);
-                break;
-            case "LegacyRed":
-                view = Speakers<LegacyRedView>(go, null, player, other);
-                break;
-            case "SOSYellow":
-                view = Speakers<SOSYellowView>(go, null, player, other);
-                break;
-            case "GreenEnding":
-                view = Speakers<GreenEndingView>(go, null, player, other);
-                break;
-            case "BlueEnding":
-                view = Speakers<BlueEndingView>(go, null, player, other);
-                break;
-            case "RedEnding":
-                view = Speakers<RedEndingView>(go, null, player, other);
-                break;
-            case "YellowEnding":
-                view = Speakers<YellowEndingView>(go, null, player, other);
-                break;
-            case "GameOver":
-                go.GetComponent<ViewConfiguration>().KeepPreviousView = false;
-                player.text = "Game over";
-                Forward forward = go.AddComponent<Forward>();
-                forward.Target = typeof(MainView).Name;
-                forward.Method = "ShowSpaceShipView";
-                global::Build.Button(go.transform, forward, "Call", "Ship");
-                return;
+            player.text = "Game over";
+            Forward forward = go.AddComponent<Forward>();
+            forward.Target = typeof(MainView).Name;
+            forward.Method = "ShowSpaceShipView";
+            global::Build.Button(go.transform, forward, "Call", "Ship");
+            return;
+        }
+        configuration.KeepPreviousView = true;
+        Component view = Speakers(go, _speakers[name], player, other);
+        if (name == "NightBeaconGreen" || name == "FirstContactBlue")
+        {
+            AnimationEvents.On(view, "Show", 0.3f, view, "ReadNextMessagePlayer", "ReadNextMessageOther");
+        }
+        else
+        {
+            AnimationEvents.On(view, "ShowLeft", 0.3f, view, "ReadNextMessagePlayer");
+            AnimationEvents.On(view, "ShowRight", 0.3f, view, "ReadNextMessageOther");
+        }
+        if (name == "FirstContactBlue")
+        {
+            // Step 10 is the attack: the player's line, a white flash, and the line again
+            // before the last one.
+            AnimationEvents.On(view, "Show", 0f, view, "PlaySoundShocked", null, 10);
+            AnimationEvents.On(view, "Show", 1f, view, "EndWhiteFade", null, 10);
         }
         global::Build.Button(go.transform, view, "NextMessage", "Next");
     }
@@ -62,10 +61,10 @@ public static class Views
     /// <summary>
     /// The view's component with its animator and dialogue texts, whatever its fields call them.
     /// </summary>
-    private static T Speakers<T>(GameObject go, string parityTrigger, Text player, Text other) where T : Component
+    private static Component Speakers(GameObject go, Type type, Text player, Text other)
     {
-        T view = global::Build.Add<T>(go);
-        foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+        Component view = global::Build.Add(go, type);
+        foreach (System.Reflection.FieldInfo field in type.GetFields())
         {
             if (field.FieldType == typeof(Animator))
             {
@@ -75,15 +74,6 @@ public static class Views
             {
                 field.SetValue(view, field.Name == "PlayerDialogue" ? player : other);
             }
-        }
-        if (parityTrigger != null)
-        {
-            AnimationEvents.On(view, parityTrigger, 0.3f, view, "ReadNextMessagePlayer", "ReadNextMessageOther");
-        }
-        else
-        {
-            AnimationEvents.On(view, "ShowLeft", 0.3f, view, "ReadNextMessagePlayer");
-            AnimationEvents.On(view, "ShowRight", 0.3f, view, "ReadNextMessageOther");
         }
         return view;
     }
