@@ -233,9 +233,10 @@ public static class Controls
 
     public static void Wheel(string name, float delta)
     {
-        PointerEventData data = Pointer(Find(name), false);
+        GameObject go = Find(name);
+        PointerEventData data = Pointer(go, false);
         data.scrollDelta = new Vector2(0, delta);
-        Find(name).GetComponent<EventTrigger>().OnScroll(data);
+        go.GetComponent<EventTrigger>().OnScroll(data);
     }
 
     /// <summary>
