@@ -40,8 +40,8 @@ public static partial class Scenes
 
         Galaxy(view);
         SolarSystem(view, canvas);
-        Orbits(view, canvas);
         Surfaces(view, canvas);
+        Orbits(view, canvas);
         Ship(view, canvas);
         Hud(view, canvas);
 

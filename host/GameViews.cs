@@ -43,7 +43,7 @@ public static partial class Scenes
         Build.Button(rocky.ui.Panel, rocky, "ShowPopupLand", "Land");
         rocky.ui.ButtonScan = Build.Button(rocky.ui.Panel, scan, "Show", "Scan").transform;
         rocky.ui.ButtonLifeSeed = Build.Button(rocky.ui.Panel, rocky, "PlantLifeSeed", "LifeSeed").transform;
-        rocky.ui.PopupLanding = Landing(view, rocky, rocky.ui.Panel);
+        rocky.ui.PopupLanding = Landing(rocky, rocky.ui.Panel, view.LandView);
         rocky.ui.FuelText = rocky.ui.PopupLanding.Description;
 
         OrbitalViewGarden garden = Build.Make<OrbitalViewGarden>(orbital, "OrbitalGardenView", false);
@@ -51,7 +51,7 @@ public static partial class Scenes
         garden.ui = new OrbitalViewGarden.UI { Panel = Build.Make<Panel>(garden, "Panel") };
         Build.Button(garden.ui.Panel, garden, "ShowPopupLand", "Land");
         garden.ui.ButtonScan = Build.Button(garden.ui.Panel, scan, "Show", "Scan").transform;
-        garden.ui.PopupLanding = Landing(view, garden, garden.ui.Panel);
+        garden.ui.PopupLanding = Landing(garden, garden.ui.Panel, view.GardenView);
         garden.ui.FuelText = garden.ui.PopupLanding.Description;
         garden.ui.HullText = Build.Label(garden.ui.PopupLanding, "Hull");
 
@@ -72,7 +72,7 @@ public static partial class Scenes
     /// The landing popup of an orbit: its Land button lands as the orbit says, then goes down to
     /// the land or garden view.
     /// </summary>
-    private static Popup Landing(View view, Component orbit, Panel panel)
+    private static Popup Landing(Component orbit, Panel panel, Component surface)
     {
         Popup landing = Build.Make<Popup>(orbit, "PopupLanding", false);
         Popup(landing);
@@ -81,12 +81,10 @@ public static partial class Scenes
         {
             Build.Wire(land.onClick, orbit, "Land");
         }
+        Build.Wire(land.onClick, surface.GetComponent<ViewConfiguration>(), "ChangeView");
         Build.Wire(Build.Button(landing, landing, "Hide", "Cancel").onClick, panel, "Show");
-        _landings.Add(land.onClick, orbit is OrbitalViewRocky);
         return landing;
     }
-
-    private static readonly Dictionary<UnityEngine.Events.UnityEvent, bool> _landings = new Dictionary<UnityEngine.Events.UnityEvent, bool>();
 
     private static void Surfaces(View view, Canvas canvas)
     {
@@ -162,11 +160,6 @@ public static partial class Scenes
         AnimationEvents.On(garden, "GardenPlanet_PlayerDialogueShow", 0.3f, garden, "EndPlayerDialogueShow");
         AnimationEvents.On(garden, "GardenPlanet_DialogueHide", 0.3f, garden, "EndHideDialogues");
 
-        foreach (KeyValuePair<UnityEngine.Events.UnityEvent, bool> landing in _landings)
-        {
-            Build.Wire(landing.Key, landing.Value ? (Component)land.GetComponent<ViewConfiguration>() : garden.GetComponent<ViewConfiguration>(), "ChangeView");
-        }
-        _landings.Clear();
 
         SpaceStationView station = View<SpaceStationView>(canvas, "SpaceStationView", false);
         view.SpaceStationView = station.transform;
