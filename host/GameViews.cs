@@ -160,7 +160,6 @@ public static partial class Scenes
         AnimationEvents.On(garden, "GardenPlanet_PlayerDialogueShow", 0.3f, garden, "EndPlayerDialogueShow");
         AnimationEvents.On(garden, "GardenPlanet_DialogueHide", 0.3f, garden, "EndHideDialogues");
 
-
         SpaceStationView station = View<SpaceStationView>(canvas, "SpaceStationView", false);
         view.SpaceStationView = station.transform;
         station.ui = new SpaceStationView.UI { StationButton = Build.Button(station, station, "DeliverRessource", "Deliver") };
