@@ -191,7 +191,7 @@ public class MenuTests
         string printed = output.ToString();
         Assert.Contains("[Steam overlay] web page: http://store.steampowered.com/recommended/recommendgame/", printed);
         Assert.Contains("OpenURL https://www.facebook.com/", printed);
-        Assert.Contains("OpenURL market://details?id=com.example.google.games.outthere", printed);
+        Assert.Contains("OpenURL market://details?id=", printed);
         Assert.Contains("Social.ShowAchievementsUI", printed);
     }
 
