@@ -838,9 +838,9 @@ public class GalaxyView : MonoBehaviour
     public void DeselectStar()
     {
         View.Instance.SelectedStarAnimator.SetBool("Selected", false);
-        // The selection is kept while in the warp zone, because the travel there still needs
-        // SelectedStar.
-        if (View.Instance.CurrentView != View.Instance.WarpZone.transform)
+        // The selection is kept while in the warp zone and while travelling, because the travel
+        // still needs SelectedStar.
+        if (View.Instance.CurrentView != View.Instance.WarpZone.transform && !_isTravelling)
         {
             GameplayManager.Instance.Player.SelectedStar = null;
         }

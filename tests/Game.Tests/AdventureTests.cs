@@ -65,6 +65,22 @@ public class AdventureTests
     }
 
     [Fact]
+    public void AWarpScrollsTheGalaxyToTheDrawnStarThoughThePlayerLeavesOnTheWay()
+    {
+        QuickGame(true);
+        DebugMode.Instance.NextAdventureId = 49;
+        Travel("Star1");
+        Press("Wait", "Ok");
+        Game.Type("press Ok", "press SpaceShip", "wait 2", "press Galaxy", "wait 3");
+        Assert.NotEqual(1, P.CurrentStar.Index);
+        Assert.Same(View.Instance.SolarSystemView.transform, View.Instance.CurrentView);
+
+        Game.Type("press Galaxy", "wait 2", "press Star" + P.CurrentStar.Index);
+        Assert.Contains("StarType: ", Game.Screen);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheFourCutScenesRunToTheirEndWithTheirRewardsLossesAndObjectives()
     {
         QuickGame();
