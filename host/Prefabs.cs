@@ -128,8 +128,9 @@ public static class Prefabs
 
     /// <summary>
     /// A ship, or its mini model on the map (path ending in Mini). The full ship's slots, stats
-    /// and maintenance come from its inspector values; its slots sit in its cargo (Cargo/Slots),
-    /// which the derelict view moves beside the other ship, laid out by their grid indexes.
+    /// and maintenance come from its inspector values; its slots sit in its cargo, which the
+    /// derelict view moves beside the other ship, laid out by their grid indexes. Slots is the
+    /// grid's art, which the derelict view hides and shows.
     /// </summary>
     private static void SpaceShip(GameObject go, string path)
     {
@@ -148,7 +149,7 @@ public static class Prefabs
         for (int i = 0; i < ship.ui.ListEmptySlot.Count; i++)
         {
             EmptySlot data = ship.ui.ListEmptySlot[i];
-            EmptySlot slot = Scenes.Slot<EmptySlot>(ship.ui.Slots, "Slot" + i, 600 + 110 * data.IndexX, 800 - 110 * data.IndexY);
+            EmptySlot slot = Scenes.Slot<EmptySlot>(ship.ui.Cargo, "Slot" + i, 600 + 110 * data.IndexX, 800 - 110 * data.IndexY);
             slot.IndexX = data.IndexX;
             slot.IndexY = data.IndexY;
             UnityEngine.Object.DestroyImmediate(data.gameObject);

@@ -48,6 +48,8 @@ public class Star : MonoBehaviour
     public int AbandonedSpaceShipGaugeMin = 10;
     public int AbandonedSpaceShipGaugeMax = 60;
     public int AbandonedSpaceShipMaxStacks = 3;
+    public int AbandonedSpaceShipMaxTechnologies = 3;
+    public float AbandonedSpaceShipOutOfServiceChance = 0.5f;
 
     public bool IsObjective
     {
@@ -268,6 +270,16 @@ public class Star : MonoBehaviour
         for (int i = 0; i < countBroken && freeSlots.Count > 0; i++)
         {
             spaceShip.ListSlotItem.Add(new BrokenSlotItem { IndexSlot = TakeSlot(freeSlots) });
+        }
+
+        // Distinct technologies, each out of service by chance.
+        List<Technology> technologies = new List<Technology>(Data.Instance.Technologies);
+        int countTechnologies = Dice.Range(1, AbandonedSpaceShipMaxTechnologies + 1);
+        for (int i = 0; i < countTechnologies && freeSlots.Count > 0; i++)
+        {
+            Technology technology = technologies[Dice.Range(0, technologies.Count)];
+            technologies.Remove(technology);
+            spaceShip.ListSlotItem.Add(new TechnologyItem { IndexSlot = TakeSlot(freeSlots), Technology = technology, IsWorking = Dice.Range(0f, 1f) >= AbandonedSpaceShipOutOfServiceChance });
         }
 
         List<Resource> cargo = Data.Instance.Resources.FindAll(r => !r.IsRare);

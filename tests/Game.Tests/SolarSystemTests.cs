@@ -283,7 +283,8 @@ public class SolarSystemTests
     [Fact]
     public void ADerelictSharesItsCargoAndIsTakenOver()
     {
-        AbandonnedSpaceShipInfo derelict = Body<AbandonnedSpaceShipInfo>(SpatialObjectType.AbandonedSpaceShip, (d, s) => d.SpaceShipType != SpaceShipType.Arche && d.ListSlotItem.Exists(i => i is ResourceItem));
+        AbandonnedSpaceShipInfo derelict = Body<AbandonnedSpaceShipInfo>(SpatialObjectType.AbandonedSpaceShip, (d, s) => d.SpaceShipType != SpaceShipType.Arche && d.ListSlotItem.Exists(i => i is ResourceItem)
+            && d.ListSlotItem.Exists(i => i is TechnologyItem t && t.IsWorking && t.Technology.Type == TechnologyType.InterplanetaryReactor));
         Give(0);
         SpaceShipType type = derelict.SpaceShipType;
         int fuel = derelict.Fuel, tons = derelict.ListSlotItem.OfType<ResourceItem>().Sum(r => r.Tons);
@@ -301,6 +302,12 @@ public class SolarSystemTests
         Assert.Contains("] Drill", Game.Screen);
         Type("press DismantleOtherSpaceShip;press Yes;wait 1");
         Assert.DoesNotContain("] Drill", Game.Screen);
+        Type("press TransferAllOtherToPlayer;press Yes;press HideCargo;press SpaceShip;wait 2");
+        Assert.Contains("[Slot0]", Game.Screen);
+        Assert.Contains("/ResourceItem(Clone)] ", Game.Screen);
+        Assert.Contains("] InterplanetaryReactor\n", Game.Screen);
+        Type(Orbit(P.CurrentStar.ListSpatialObjectInfos.Find(i => i is PlanetInfo)));
+        Assert.NotSame(V.SolarSystemView.transform, V.CurrentView);
         Assert.Empty(Engine.Errors);
 
         AbandonnedSpaceShipInfo arche = Body<AbandonnedSpaceShipInfo>(SpatialObjectType.AbandonedSpaceShip);
