@@ -31,7 +31,9 @@ public static partial class Scenes
         ship.ui.ButtonTechnology = Build.Child(view.SpaceShipPanelView, "ButtonTechnology").transform;
         ship.ui.BackButton = (RectTransform)Build.Button(ship, view, "BackToPreviousView", "Back").transform;
         ship.ui.AnimatorSpaceShip = Build.Add<Animator>(ship.gameObject);
-        ship.ListViewBackButton = new List<Transform>();
+        // The garden leaves the player only the ship to open after an encounter, and expects
+        // the player back to take off.
+        ship.ListViewBackButton = new List<Transform> { view.GardenView };
         ship.ui.Score = Build.Label(Build.Child(ship, "ScorePanel", false).transform, "Score");
         ship.ui.ScoreTitle = Build.Label(ship.ui.Score.transform.parent, "ScoreTitle");
         // A held or flying stack sits here: only then does a body carry its collider into the zones.

@@ -161,6 +161,13 @@ public class SolarSystemTests
         Type("press Ok;wait 1");
         Assert.Contains("[TakeOff]", Game.Screen);
         Assert.DoesNotContain("[Encounter]", Game.Screen);
+
+        Type("press SpaceShip;wait 2");
+        Assert.Contains("[Back]", Game.Screen);
+        Assert.DoesNotContain("[Galaxy]", Game.Screen);
+        Assert.DoesNotContain("[SolarSystem]", Game.Screen);
+        Type("press Back;wait 2");
+        Assert.Same(V.GardenView, V.CurrentView);
         Assert.Empty(Engine.Errors);
     }
 
