@@ -18,6 +18,7 @@ public class AnimationEvents : MonoBehaviour
         public string Method;
         public string OddStepMethod;
         public int Step = -1;
+        public object Argument;
     }
 
     public List<AnimationEvent> Events = new List<AnimationEvent>();
@@ -28,12 +29,12 @@ public class AnimationEvents : MonoBehaviour
 
     /// <summary>
     /// With oddStepMethod, that method is called instead while the animator's Step is odd; with a
-    /// step, only the clip of that Step fires it.
+    /// step, only the clip of that Step fires it; the argument goes to the method.
     /// </summary>
-    public static void On(Component animator, string stateOrTrigger, float delay, Component target, string method, string oddStepMethod = null, int step = -1)
+    public static void On(Component animator, string stateOrTrigger, float delay, Component target, string method, string oddStepMethod = null, int step = -1, object argument = null)
     {
         AnimationEvents events = animator.GetComponent<AnimationEvents>() ?? animator.gameObject.AddComponent<AnimationEvents>();
-        events.Events.Add(new AnimationEvent { On = stateOrTrigger, Delay = delay, Target = target, Method = method, OddStepMethod = oddStepMethod, Step = step });
+        events.Events.Add(new AnimationEvent { On = stateOrTrigger, Delay = delay, Target = target, Method = method, OddStepMethod = oddStepMethod, Step = step, Argument = argument });
     }
 
     private void LateUpdate()
@@ -65,7 +66,7 @@ public class AnimationEvents : MonoBehaviour
                 if (animationEvent.Target)
                 {
                     bool odd = animationEvent.OddStepMethod != null && _animator.GetInteger("Step") % 2 == 1;
-                    animationEvent.Target.SendMessage(odd ? animationEvent.OddStepMethod : animationEvent.Method, SendMessageOptions.DontRequireReceiver);
+                    animationEvent.Target.SendMessage(odd ? animationEvent.OddStepMethod : animationEvent.Method, animationEvent.Argument, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

@@ -110,9 +110,28 @@ public static class Controls
         return text == null ? string.Empty : text.text;
     }
 
+    /// <summary>
+    /// While the modal panel shows, it covers what is drawn before it: only what lies in it, or
+    /// after it on the modal canvas, takes the pointer.
+    /// </summary>
+    private static bool IsReachable(GameObject go)
+    {
+        Panel modal = View.Instance != null ? View.Instance.ModalPanelPopup : null;
+        if (modal == null || !modal.IsVisible)
+        {
+            return true;
+        }
+        Transform root = go.transform;
+        while (root.parent != null && root.parent != modal.transform.parent)
+        {
+            root = root.parent;
+        }
+        return root.parent != null && root.GetSiblingIndex() >= modal.transform.GetSiblingIndex();
+    }
+
     public static GameObject Find(string name)
     {
-        List<GameObject> controls = Shown().Where(go => go.GetComponent<Selectable>() != null || go.GetComponent<EventTrigger>() != null).ToList();
+        List<GameObject> controls = Shown().Where(go => (go.GetComponent<Selectable>() != null || go.GetComponent<EventTrigger>() != null) && IsReachable(go)).ToList();
         GameObject control = controls.FirstOrDefault(go => Name(go) == name || Path(go.transform).EndsWith("/" + name))
             ?? controls.FirstOrDefault(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase));
         if (control == null)

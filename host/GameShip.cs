@@ -225,6 +225,11 @@ public static partial class Scenes
         main.ui.GalaxyButtonAnimator = Build.Add<Animator>(view.GalaxyButton.gameObject);
         main.ui.SolarStemButtonAnimator = Build.Add<Animator>(view.SolarSystemButton.gameObject);
         main.ui.SpaceShipButtonAnimator = Build.Add<Animator>(view.SpaceShipButton.gameObject);
+        // The buttons' clips start hidden, until ShowButtons or a tutorial step's clip shows them.
+        foreach (Animator animator in new[] { main.ui.GalaxyButtonAnimator, main.ui.SolarStemButtonAnimator, main.ui.SpaceShipButtonAnimator })
+        {
+            animator.SetBool("IsShowed", false);
+        }
         main.ui.PauseButton = Build.Button(main, main, "ShowPausePanel", "Pause").transform;
 
         view.Gauges = Build.Child(main, "Gauges").transform;

@@ -48,13 +48,28 @@ public static partial class Scenes
         steps[7].Target = steps[7].NextStepTrigger = repair;
         steps[8].NextStepTrigger = popupOk;
         steps[9].InteractiveObjects.Add(null);
-        steps[14].Target = view.SolarSystemButton.transform;
-        steps[14].InteractiveObjects.Add(view.SolarSystemButton.transform);
+        steps[14].Target = steps[14].NextStepTrigger = view.SolarSystemButton.transform;
         steps[15].Target = steps[15].NextStepTrigger = orbit;
         steps[20].NextStepTrigger = null;
         steps[22].Target = steps[22].NextStepTrigger = view.AdventureView.ui.PopupResultValues.transform.Find("Ok");
         steps[24].Target = steps[24].NextStepTrigger = spaceShip;
+        steps[28].NextStepTrigger = view.PopupTechnology.transform.Find("Close");
         steps[31].Target = steps[31].NextStepTrigger = view.PopupTechnologyOptions.transform.Find("Close");
         steps[40].Target = steps[40].NextStepTrigger = view.GalaxyView.ui.PopupStar.TravelButtonPanel.Find("Travel");
+
+        // The main buttons stay hidden in the tutorial until the step that needs one shows it; the
+        // ship's button leaves again once the ship is open, until the tutorial comes back to it.
+        MainView main = view.MainView;
+        Animator galaxy = main.ui.GalaxyButtonAnimator, solarSystem = main.ui.SolarStemButtonAnimator, ship = main.ui.SpaceShipButtonAnimator;
+        foreach ((int step, Animator animator, string state) in new[] { (4, ship, "Show"), (5, ship, "Hide"), (14, solarSystem, "Show"), (24, ship, "Show"), (37, galaxy, "Show") })
+        {
+            steps[step].Animator = animator;
+            steps[step].AnimationName = state;
+        }
+        foreach ((Animator animator, string method) in new[] { (galaxy, "ChangeGalaxyButtonVisibility"), (solarSystem, "ChangeSolarSystemButtonVisibility"), (ship, "ChangeSpaceShipButtonVisibility") })
+        {
+            AnimationEvents.On(animator, "Show", 0f, main, method, argument: true);
+            AnimationEvents.On(animator, "Hide", 0f, main, method, argument: false);
+        }
     }
 }

@@ -9,7 +9,11 @@ using UnityEngine.UI;
 /// </summary>
 public class FadeToBlack : MonoBehaviour
 {
-    public float Duration = 0.5f;
+    /// <summary>
+    /// Short enough that a view has changed when the tutorial goes on after a change of view
+    /// (TutorialView.NextStepAfterChangeView waits 0.15 s).
+    /// </summary>
+    public float Duration = 0.1f;
 
     private Image _image;
     private Action _onFaded;

@@ -85,9 +85,12 @@ public class AdventureTests
     {
         QuickGame();
         GameplayManager.Instance.NightBeaconGreen = GameplayManager.Instance.FirstContactBlue = 1;
+        int known = P.ListKnownTechnologies.Count;
         Travel("Star1");
         Next(11);
+        Assert.Throws<ArgumentException>(() => Game.Type("press Next"));
         Game.Type("press Ok", "wait 6");
+        Assert.Equal(known + 1, P.ListKnownTechnologies.Count);
         Assert.Contains(P.ListKnownTechnologies, t => t == TechnologyType.SpaceFolderMk2 || t == TechnologyType.SpaceFolderMk3);
         Assert.True(GalaxyView.Instance.ui.GreenArrow.gameObject.activeSelf);
 
@@ -151,6 +154,7 @@ public class AdventureTests
         Assert.Contains("Last chance", Game.Screen);
         Assert.Equal((GameOverType.None, 2), (P.GameOver, P.Fuel));
 
+        Game.Type("press Ok");
         Travel("Star2");
         Assert.Equal(GameOverType.OutOfFuel, P.GameOver);
         Assert.Contains("Title: Out of fuel", Game.Screen);
@@ -193,23 +197,44 @@ public class AdventureTests
         Assert.Equal(saved, Run());
     }
 
+    /// <summary>
+    /// Each step's text, and what the player does on reading it.
+    /// </summary>
+    private static readonly (string Text, string Commands)[] TutorialByItsTexts =
+    {
+        ("Welcome aboard", "press Next"), ("Tap the planet", "press {planet}"), ("Go into orbit", "press Orbit"), ("cannot orbit. Press OK", "press Ok"),
+        ("open your ship", "press SpaceShip"), ("Tap it", "press Slot5"), ("Repairs cost", "press Next"), ("Repair the reactor", "press Repair"),
+        ("works again. Press OK", "press Ok"), ("Drag this hydrogen onto the fuel slot", "down Slot0/ResourceItem(Clone);mouse MaintenanceFuel;wait 0.3;up;wait 3"),
+        ("cargo grid", "press Next"), ("can be dragged", "press Next"), ("merges", "press Next"), ("tidy", "press Next"),
+        ("go back to the solar system", "press SolarSystem"), ("orbit around the planet again", "press Orbit"), ("In orbit", "press Next"), ("Deeper", "press Next"),
+        ("Hydrogen", "press Next"), ("This is the galaxy", "press Next"), ("journey leads there", "wait 4"), ("space station", "press Next"),
+        ("space folder. Press OK", "press Ok"), ("built from resources", "press Next"), ("Open your ship", "press SpaceShip"), ("Empty slots", "press Next"),
+        ("Tap this empty slot", "press Slot6"), ("needs these resources", "press Next"), ("Close this list", "press Close"), ("dismantled", "press Next"),
+        ("cryonics", "press Slot9"), ("Close this window", "press Close"), ("hafnium. Tap it", "press Slot3"), ("tap this empty slot", "press Slot4"),
+        ("second space folder", "press Next"), ("Build it, then press Next", "press SpaceFolder/Build;press Next"), ("jump farther", "press Next"),
+        ("circles show your range", "press Next"), ("Each jump costs", "press Next"), ("Pick one of these two stars", "press Star1;wait 2"), ("press Travel", "press Travel;wait 4"),
+    };
+
     [Fact]
-    public void TheTutorialOfANewGameRunsStepByStepToItsEnd()
+    public void TheTutorialRunsByItsTextsWithTheMainButtonsLockedUntilItsStepsOpenThem()
     {
         Game.Start();
         Game.Type("press NewGame", "press Play", "wait 3", "press Skip", "wait 8");
-        Assert.Contains("Welcome aboard", Game.Screen);
-        Press("Next", Controls.Name(SolarSystemView.Instance.ListSpatialObjects[1].gameObject), "Orbit");
-        Assert.Contains("Technology required", Game.Screen);
-        Press("Ok", "SpaceShip", "Slot5", "Next", "Repair", "Ok");
-        Game.Type("down Slot0/ResourceItem(Clone)", "mouse MaintenanceFuel", "wait 0.3", "up", "wait 4");
-        Assert.Equal((100, 10), (P.Fuel, TutorialView.Instance.CurrentStep - 1));
-        Press("Next", "Next", "Next", "Next", "SolarSystem", "Next", "Orbit", "Next", "Next", "Next", "Next");
-        Game.Type("wait 5");
-        Assert.Contains("A space station", Game.Screen);
-        Press("Next", "Ok", "Next", "SpaceShip", "Next", "Slot6", "Next", "Next", "Next", "Slot9", "Close", "Slot3", "Slot4", "Next", "SpaceFolder/Build",
-            "Next", "Next", "Next", "Next", "Star1", "Travel");
-        Game.Type("wait 4");
+        string planet = Controls.Name(SolarSystemView.Instance.ListSpatialObjects[1].gameObject);
+        for (int step = 0; step < TutorialByItsTexts.Length; step++)
+        {
+            Assert.Equal(step + 1, TutorialView.Instance.CurrentStep);
+            Assert.Contains(TutorialByItsTexts[step].Text, Game.Screen);
+            foreach ((string button, bool open) in new[] { ("Galaxy", step >= 37), ("SolarSystem", step == 14), ("SpaceShip", step == 4 || step == 24) })
+            {
+                if (!open)
+                {
+                    Assert.True(Record.Exception(() => Controls.Press(button)) is ArgumentException, "step " + step + ": " + button);
+                }
+            }
+            Game.Type(TutorialByItsTexts[step].Commands.Replace("{planet}", planet).Split(';'));
+            Game.Type("wait 1");
+        }
         Assert.Equal(TechnologyType.SpaceFolder, P.SpaceShip.ui.ListEmptySlot[4].GetComponentInChildren<TechnologyItem>(true).Technology.Type);
         Assert.Equal((42, false, false, 1), (TutorialView.Instance.CurrentStep, P.IsPlayingTutorial, TutorialView.Instance.gameObject.activeSelf, P.CurrentStar.Index));
         Assert.Empty(Engine.Errors);

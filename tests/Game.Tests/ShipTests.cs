@@ -160,8 +160,8 @@ public class ShipTests
         Ship.AddResource(ResourceType.Omega, 1);
         Assert.Contains("[Slot8] Telescope (broken)\n", Game.Screen);
 
-        Game.Type("press Slot8", "press Repair", "wait 1");
-        Game.Type("press Slot10", "press RepairOmega", "wait 1");
+        Game.Type("press Slot8", "press Repair", "press Ok", "wait 1");
+        Game.Type("press Slot10", "press RepairOmega", "press Ok", "wait 1");
         Assert.Contains("[Slot8] Telescope\n", Game.Screen);
         Assert.Contains("[Slot10] Drill\n", Game.Screen);
         Assert.Equal(5, Ship.GetResourceCount(ResourceType.Silicon));
