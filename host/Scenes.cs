@@ -162,11 +162,21 @@ public static partial class Scenes
         options.ui.LanguageText = Build.Label(Build.Button(options, options, "ChangeLanguage:1", "Language"), "Value");
         options.ui.QualityText = Build.Label(Build.Button(options, options, "ChangeQuality:1", "Quality"), "Value");
         options.ui.ResolutionText = Build.Label(Build.Button(options, options, "ChangeResolution:1", "Resolution"), "Value");
+        // The labels hold what the scene starts with: the quality a start has and the resolution.
+        options.ui.QualityText.text = options.Qualities[0];
+        options.ui.ResolutionText.text = Screen.width + " x " + Screen.height;
+        Build.Button(options, options, "ChangeLanguage:-1", "PreviousLanguage");
+        Build.Button(options, options, "ChangeQuality:-1", "PreviousQuality");
+        Build.Button(options, options, "ChangeResolution:-1", "PreviousResolution");
         options.ui.ButtonMusic = Build.Add<Image>(Build.Button(options, options, "ToggleMusic", "Music").gameObject);
         options.ui.ButtonSound = Build.Add<Image>(Build.Button(options, options, "ToggleSound", "Sound").gameObject);
         options.ui.FullScreenChek = Build.Add<Image>(Build.Button(options, options, "ToggleFullScreen", "FullScreen").gameObject);
         options.ui.SkipTravelAnimationCheck = Build.Add<Image>(Build.Button(options, options, "ToggleSkipTravelAnimation", "SkipTravel").gameObject);
-        Build.Wire(Build.Button(options, options, "Apply").onClick, options, "Hide");
+        // Apply's click list also starts the coroutine that applies resolution and quality, by name.
+        options.screenCleaner = Build.Child(parent, "ScreenCleaner", false);
+        Button apply = Build.Button(options, options, "Apply");
+        apply.onClick.AddPersistentListener<string>(routine => options.StartCoroutine(routine), "coChangeResolution");
+        Build.Wire(apply.onClick, options, "Hide");
         Build.Wire(Build.Button(options, options, "Cancel").onClick, options, "Hide");
         return options;
     }

@@ -53,6 +53,8 @@ public class PopupOptions : Popup
 		ui.SoundSlider.value		= GameplayManager.Instance.Parameters.SoundVolume;
 
 		_indexLanguage 				= (int)GameplayManager.Instance.Parameters.Language;
+		// Apply sets the resolution of this index, so it starts at the current one.
+		_indexResolution			= Array.IndexOf(Screen.resolutions, Screen.currentResolution);
 		ui.LanguageText.text		= Languages[_indexLanguage];
 		ComputeMusicIcon();
 		ComputeSoundIcon();

@@ -77,7 +77,7 @@ public class MenuTests
     public void OptionsApplyAtOnceApplySavesAndCancelRestores()
     {
         Game.QuickGame();
-        Game.Type("press Pause", "press Options", "set MusicVolume 0.4", "set SoundVolume 0", "press Sound", "press Quality", "press Language", "press SkipTravel");
+        Game.Type("press Pause", "press Options", "set MusicVolume 0.4", "set SoundVolume 0", "press Sound", "press Quality", "press Language", "press SkipTravel", "press Resolution");
         Assert.Equal(0.4f, Audio.Instance.CurrentAudioSource.volume);
         Assert.Equal(0.1f, SoundReference.Instance.AudioSource.volume, 3);
         Assert.Contains("Value: русский", Game.Screen);
@@ -85,11 +85,16 @@ public class MenuTests
 
         Game.Type("press Apply", "wait 0.5");
         Assert.Equal((0.4f, (int)Language.ru, 0), (PlayerPrefs.GetFloat("MusicVolume"), PlayerPrefs.GetInt("Language"), PlayerPrefs.GetInt("SkipTravelAnimation")));
+        Assert.Equal((2560, 1440, 1), (Screen.width, Screen.height, QualitySettings.GetQualityLevel()));
+        Screen.SetResolution(1920, 1080, true);
 
         Game.Type("press Options", "set MusicVolume 0.9", "press Music", "press Language", "press Cancel");
         Parameters parameters = GameplayManager.Instance.Parameters;
         Assert.Equal((0.4f, true, Language.ru), (parameters.MusicVolume, parameters.MusicState, parameters.Language));
         Assert.Equal((0.4f, false), (Audio.Instance.CurrentAudioSource.volume, Audio.Instance.CurrentAudioSource.mute));
+
+        Game.Type("press Options", "press PreviousLanguage", "press PreviousLanguage", "press PreviousLanguage");
+        Assert.Contains("Value: Español", Game.Screen);
     }
 
     [Fact]
