@@ -76,7 +76,7 @@ public static partial class Scenes
         view.Endings = Build.Child(canvas, "Endings").transform;
         view.PopupDebug = Build.Make<PopupDebug>(view.CanvasModal, "PopupDebug", false);
         Popup(view.PopupDebug);
-        Build.Buttons(view.PopupDebug, view.PopupDebug, "FillGauges", "AddResources", "Hide");
+        Build.Button(view.PopupDebug, view.PopupDebug, "Hide");
 
         // After the popups that its steps wait on.
         TutorialView tutorial = Build.Make<TutorialView>(view.CanvasModal, "TutorialView");

@@ -88,7 +88,6 @@ public class Popup : MonoBehaviour
 
     public void EndHide()
     {
-        _infoLoaded = false;
         gameObject.SetActive(false);
     }
 
@@ -120,6 +119,5 @@ public class Popup : MonoBehaviour
     /// </summary>
     protected virtual void LoadInfo()
     {
-        _infoLoaded = true;
     }
 }

@@ -9,17 +9,13 @@ public class PopupConfirm : Popup
 
     public void Show(Action onConfirm)
     {
-        Show("areYouSure", onConfirm);
+        Show(LanguageDictionary.Instance.GetInterfaceDesc("areYouSure"), onConfirm);
     }
 
-    /// <summary>
-    /// The text is an interface key, or shown as it is when no such key exists.
-    /// </summary>
-    public void Show(string descriptionKeyOrText, Action onConfirm)
+    public void Show(string description, Action onConfirm)
     {
-        string description = LanguageDictionary.Instance.GetInterfaceDesc(descriptionKeyOrText);
         _onConfirm = onConfirm;
-        Show(string.IsNullOrEmpty(description) ? descriptionKeyOrText : description);
+        Show(description);
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ public enum SpatialObjectType
     GasPlanet,
     TerrestrialPlanet,
     GardenPlanet,
-    Asteroid,
     SpaceStation,
     SpaceStationLegacy,
     AbandonedSpaceShip,

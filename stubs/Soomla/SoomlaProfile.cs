@@ -24,9 +24,6 @@ namespace Soomla.Profile
 
 	public class UserProfile
 	{
-		public Provider Provider;
-		public string ProfileId;
-		public string Username;
 	}
 
 	public static class ProfileEvents
@@ -48,10 +45,8 @@ namespace Soomla.Profile
 
 	public static class SoomlaProfile
 	{
-		/// <summary>The last message posted, and its image's file name and texture; for tests.</summary>
+		/// <summary>The last message posted; for tests.</summary>
 		public static string LastPostedMessage;
-		public static string LastPostedFileName;
-		public static Texture2D LastPostedImage;
 
 		private static bool s_initialized;
 		private static readonly Dictionary<Provider, UserProfile> s_loggedIn = new Dictionary<Provider, UserProfile>();
@@ -72,7 +67,7 @@ namespace Soomla.Profile
 			UserProfile profile;
 			if (!s_loggedIn.TryGetValue(provider, out profile))
 			{
-				profile = new UserProfile { Provider = provider, ProfileId = provider.ToString().ToLowerInvariant() + "-player", Username = "player" };
+				profile = new UserProfile();
 				s_loggedIn[provider] = profile;
 			}
 			ProfileEvents.LoginFinished(profile, payload);
@@ -88,8 +83,6 @@ namespace Soomla.Profile
 			}
 			ProfileEvents.SocialActionStarted(provider, SocialActionType.UPLOAD_IMAGE, payload);
 			LastPostedMessage = message;
-			LastPostedFileName = fileName;
-			LastPostedImage = tex2D;
 			Console.WriteLine("[" + provider + "] posted " + fileName + ": " + message);
 			ProfileEvents.SocialActionFinished(provider, SocialActionType.UPLOAD_IMAGE, payload);
 		}

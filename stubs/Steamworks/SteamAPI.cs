@@ -106,18 +106,13 @@ namespace Steamworks
 
 	public static class SteamFriends
 	{
-		/// <summary>What the overlay last opened (a web address or a dialog name), for tests.</summary>
-		public static string LastOverlay;
-
 		public static void ActivateGameOverlayToWebPage(string pchURL)
 		{
-			LastOverlay = pchURL;
 			Console.WriteLine("[Steam overlay] web page: " + pchURL);
 		}
 
 		public static void ActivateGameOverlay(string pchDialog)
 		{
-			LastOverlay = pchDialog;
 			Console.WriteLine("[Steam overlay] dialog: " + pchDialog);
 		}
 	}

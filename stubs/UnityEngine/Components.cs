@@ -15,10 +15,8 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool isPlaying => m_Playing;
         /// <summary>Stand-in: the clip given to the last PlayOneShot.</summary>
         public AudioClip lastOneShotClip { get; private set; }
 
@@ -29,32 +27,13 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShotClip = clip;
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
-    public class RuntimeAnimatorController : Object { }
-
-    public struct AnimatorStateInfo
-    {
-        internal string m_Name;
-        internal float m_NormalizedTime;
-
-        public bool IsName(string name) => m_Name != null && (m_Name == name || m_Name.EndsWith("." + name) || name.EndsWith("." + m_Name));
-        public float normalizedTime => m_NormalizedTime;
-    }
+    public sealed class AudioListener : Behaviour { }
 
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         readonly HashSet<string> m_Triggers = new HashSet<string>();
         readonly Dictionary<int, string> m_States = new Dictionary<int, string>();
-        readonly Dictionary<int, float> m_StateTimes = new Dictionary<int, float>();
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
 
         /// <summary>Stand-in: the state given to the last Play on layer 0 (null if none).</summary>
         public string LastState => m_States.TryGetValue(0, out string s) ? s : null;
@@ -70,14 +49,7 @@ namespace UnityEngine
             int l = layer < 0 ? 0 : layer;
             PlayCount++;
             m_States[l] = stateName;
-            m_StateTimes[l] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo
-        {
-            m_Name = m_States.TryGetValue(layerIndex, out string s) ? s : null,
-            m_NormalizedTime = m_StateTimes.TryGetValue(layerIndex, out float t) ? t : 0f
-        };
 
         public void SetTrigger(string name) => m_Triggers.Add(name);
         public void ResetTrigger(string name) => m_Triggers.Remove(name);
@@ -87,8 +59,6 @@ namespace UnityEngine
         public bool GetBool(string name) => m_Parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetInteger(string name, int value) => m_Parameters[name] = value;
         public int GetInteger(string name) => m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => m_Parameters[name] = value;
-        public float GetFloat(string name) => m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 
         public void StopPlayback() { }
     }

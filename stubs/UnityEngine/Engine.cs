@@ -40,9 +40,6 @@ namespace UnityEngine
             set { s_DataFolder = value; PlayerPrefs.DropCache(); }
         }
 
-        /// <summary>Name of the scene loaded last.</summary>
-        public static string LoadedLevelName => Application.s_LoadedLevelName;
-
         static SystemLanguage LanguageFromCulture(CultureInfo culture)
         {
             switch (culture.TwoLetterISOLanguageName)
@@ -368,7 +365,6 @@ namespace UnityEngine
         }
 
         internal static void CancelInvoke(MonoBehaviour b, string method) => s_Invokes.RemoveAll(i => ReferenceEquals(i.Target, b) && (method == null || i.Method == method));
-        internal static bool IsInvoking(MonoBehaviour b, string method) => s_Invokes.Exists(i => ReferenceEquals(i.Target, b) && (method == null || i.Method == method));
 
         static void RunInvokes()
         {
@@ -556,7 +552,6 @@ namespace UnityEngine
                 if (!root.m_DontDestroyOnLoad) DestroyNow(root);
 
             Application.s_LoadedLevelName = level;
-            Application.s_LoadedLevel = BuildScenes.IndexOf(level);
             SceneBuilder?.Invoke(level);
             if (op != null) op.Complete();
         }
@@ -603,7 +598,6 @@ namespace UnityEngine
             Resources.ClearCache();
             PlayerPrefs.DropCache();
             Physics2D.Reset();
-            Application.s_LoadedLevel = -1;
             Application.s_LoadedLevelName = "";
             Errors.Clear();
             Social.Reset();
@@ -614,32 +608,17 @@ namespace UnityEngine
 
         /// <summary>Key held during the next frame (GetKeyDown then), released the frame after (GetKeyUp then).</summary>
         public static void PressKey(KeyCode key) => Input.States(key).Press(Input.Id(key));
-        /// <summary>Holds or releases a key from the next frame on.</summary>
-        public static void SetKey(KeyCode key, bool down) => Input.States(key).Set(Input.Id(key), down);
         /// <summary>Holds or releases a mouse button (0 left, 1 right, 2 middle) from the next frame on.</summary>
         public static void SetMouseButton(int button, bool down) => Input.s_Mouse.Set(button.ToString(), down);
-        /// <summary>Mouse button down during the next frame, up the frame after.</summary>
-        public static void PressMouseButton(int button) => Input.s_Mouse.Press(button.ToString());
         /// <summary>Sets a named axis value (e.g. "Horizontal", "Mouse ScrollWheel").</summary>
         public static void SetAxis(string axis, float value) => Input.s_Axes[axis] = value;
-        /// <summary>Holds or releases a named virtual button from the next frame on.</summary>
-        public static void SetButton(string button, bool down) => Input.s_Buttons.Set(button, down);
-        /// <summary>Virtual button down during the next frame, up the frame after.</summary>
-        public static void PressButton(string button) => Input.s_Buttons.Press(button);
         /// <summary>Input.mousePosition in screen pixels.</summary>
         public static Vector3 MousePosition { get => Input.mousePosition; set => Input.mousePosition = value; }
-        /// <summary>Input.touchCount.</summary>
-        public static int TouchCount { get => Input.s_TouchCount; set => Input.s_TouchCount = value; }
     }
 
     public class UnityException : Exception
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-    }
-
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message) { }
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
 
@@ -30,15 +28,11 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> m_RuntimeCalls = new List<Delegate>();
 
         public int GetPersistentEventCount() => m_PersistentCalls.Count;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].Action?.Target as Object;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].Action?.Method.Name ?? "";
 
         public void SetPersistentListenerState(int index, UnityEventCallState state)
         {
             if (index >= 0 && index < m_PersistentCalls.Count) m_PersistentCalls[index].State = state;
         }
-
-        public void RemoveAllListeners() => Runtime.Clear();
 
         internal List<Delegate> Runtime => m_RuntimeCalls ??= new List<Delegate>();
 
@@ -90,15 +84,5 @@ namespace UnityEngine.Events
         /// <summary>Adds an argument-less inspector listener (Unity allows wiring methods without the event argument).</summary>
         public void AddPersistentListener(UnityAction call) => AddPersistent(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddRuntime(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveRuntime(call);
-        /// <summary>Adds a listener as the inspector would wire it (copied by Instantiate).</summary>
-        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
             public bool Down(string id) => m_Down.Contains(id);
             public bool Up(string id) => m_Up.Contains(id);
             public bool AnyHeld => m_Held.Count > 0;
-            public bool AnyDown => m_Down.Count > 0;
 
             public void Clear()
             {
@@ -81,9 +80,7 @@ namespace UnityEngine
         public static int touchCount => s_TouchCount;
 
         public static bool anyKey => s_Keys.AnyHeld || s_Mouse.AnyHeld;
-        public static bool anyKeyDown => s_Keys.AnyDown || s_Mouse.AnyDown;
 
-        public static bool GetKey(KeyCode key) => States(key).Held(Id(key));
         public static bool GetKeyDown(KeyCode key) => States(key).Down(Id(key));
         public static bool GetKeyUp(KeyCode key) => States(key).Up(Id(key));
 
@@ -91,16 +88,11 @@ namespace UnityEngine
         internal static ButtonStates States(KeyCode key) => key >= KeyCode.Mouse0 ? s_Mouse : s_Keys;
         internal static string Id(KeyCode key) => key >= KeyCode.Mouse0 ? ((int)key - (int)KeyCode.Mouse0).ToString() : ((int)key).ToString();
 
-        public static bool GetMouseButton(int button) => s_Mouse.Held(button.ToString());
         public static bool GetMouseButtonDown(int button) => s_Mouse.Down(button.ToString());
-        public static bool GetMouseButtonUp(int button) => s_Mouse.Up(button.ToString());
 
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) { float v = GetAxis(axisName); return v > 0f ? 1f : v < 0f ? -1f : 0f; }
 
         public static bool GetButton(string buttonName) => s_Buttons.Held(buttonName);
-        public static bool GetButtonDown(string buttonName) => s_Buttons.Down(buttonName);
-        public static bool GetButtonUp(string buttonName) => s_Buttons.Up(buttonName);
 
     }
 

@@ -5,12 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public sealed class Rigidbody2D : Component
-    {
-        public bool isKinematic { get; set; }
-        public float gravityScale { get; set; } = 1f;
-        public Vector2 velocity { get; set; }
-    }
+    public sealed class Rigidbody2D : Component { }
 
     public abstract class Collider2D : Behaviour
     {

@@ -14,10 +14,8 @@ namespace UnityEngine
 
         public static float time => s_InFixedStep ? s_FixedTime : s_Time;
         public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
-        public static float fixedTime => s_FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup => s_UnscaledTime;
-        public static int frameCount => s_FrameCount;
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
@@ -57,18 +55,13 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static int s_LoadedLevel = -1;
         internal static string s_LoadedLevelName = "";
 
         public static RuntimePlatform platform => Engine.Platform;
         public static bool isMobilePlatform => Engine.Platform == RuntimePlatform.IPhonePlayer || Engine.Platform == RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static string persistentDataPath => Engine.DataFolder;
         public static SystemLanguage systemLanguage => Engine.SystemLanguage;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version { get; set; } = "1.0";
-        public static int loadedLevel => s_LoadedLevel;
         public static string loadedLevelName => s_LoadedLevelName;
 
         public static void LoadLevel(string name) => Engine.RequestLevel(name, null);
@@ -104,7 +97,6 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
         public bool isDone => m_Done;
         public float progress => m_Progress;
-        public int priority { get; set; }
 
         internal void Tick()
         {
@@ -147,14 +139,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 
     public struct Resolution
     {
@@ -235,8 +219,6 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
         static void Write(string kind, object message) => Console.Error.WriteLine("[" + kind + "] " + message);
     }

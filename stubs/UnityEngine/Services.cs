@@ -72,7 +72,6 @@ namespace UnityEngine
         }
 
         public static void ShowAchievementsUI() => Console.Out.WriteLine("Social.ShowAchievementsUI");
-        public static void ShowLeaderboardUI() => Console.Out.WriteLine("Social.ShowLeaderboardUI");
     }
 
     // Standard Assets image effects: plain holders of their settings.
@@ -90,11 +89,7 @@ namespace UnityEngine
         public void UpdateParameters() => updateTextures = false;
     }
 
-    public class TiltShiftHdr : PostEffectsBase
-    {
-        public float blurArea = 1f;
-        public float maxBlurSize = 5f;
-    }
+    public class TiltShiftHdr : PostEffectsBase { }
 }
 
 namespace UnityEngine.SocialPlatforms

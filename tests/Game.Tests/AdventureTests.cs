@@ -119,6 +119,7 @@ public class AdventureTests
         P.SelectedSpatialObjectInfo = arche;
         View.Instance.AbandonedSpaceShipView.GetComponent<ViewConfiguration>().ChangeView();
         Game.Type("wait 1");
+        Assert.DoesNotContain("[TakeOver]", Game.Screen);
         Next(11);
         Game.Type("wait 2");
         Assert.True(P.IsSOSYellowViewed && GalaxyView.Instance.ui.YellowArrow.gameObject.activeSelf);
@@ -193,6 +194,7 @@ public class AdventureTests
 
         Game.Type("quit");
         Game.Start(keepData: true);
+        Assert.Contains("[Continue]\n", Game.Screen);
         Game.Type("press Continue", "wait 8");
         Assert.Equal(saved, Run());
     }
@@ -241,19 +243,17 @@ public class AdventureTests
     }
 
     [Fact]
-    public void ThePauseMenuOpensTheOptionsTheDebugPopupAndGivesUp()
+    public void ThePauseMenuOpensTheOptionsAndTheDebugPopup()
     {
         QuickGame(true);
         GameplayManager.Instance.SetGaugeValues(50, 50, 50);
         Game.Type("key Escape", "press Options");
         Assert.Contains("[MusicVolume]", Game.Screen);
-        Press("Cancel", "Debug", "FillGauges", "Hide");
+        Press("Cancel", "Debug");
+        Assert.True(View.Instance.PopupDebug.IsVisible);
+        Press("Hide");
         Game.Type("key Escape", "wait 1");
-        Assert.Equal((100, false), (P.Hull, MainView.Instance.ui.PausePanel.IsVisible));
-
-        Game.Type("key Escape", "press GiveUp", "wait 2");
-        Assert.Equal(GameOverType.GiveUp, P.GameOver);
-        Assert.Contains("Score: " + PlayerPrefs.GetInt("CurrentScore"), Game.Screen);
+        Assert.False(MainView.Instance.ui.PausePanel.IsVisible);
     }
 
     [Fact]

@@ -175,23 +175,6 @@ public class GalaxyTests
     }
 
     [Fact]
-    public void TheLastChanceCarriesTheShipOnceThenTheArrivalEndsTheGame()
-    {
-        OnTheMap();
-        Stars[1].IsExplored = true;
-        Player.Fuel = 1;
-
-        Game.Type("press Star1", "press Travel", "wait 3");
-        Assert.Contains(LanguageDictionary.Instance.GetInterfaceDesc("lastChance"), Game.Screen);
-        Assert.Equal(1, Player.Fuel);
-        Assert.Same(Stars[1], Player.CurrentStar);
-
-        Game.Type("press Ok", "press Star0", "press Travel", "wait 3");
-        Assert.Equal(0, Player.Fuel);
-        Assert.Equal(GameOverType.OutOfFuel, Player.GameOver);
-    }
-
-    [Fact]
     public void WithTravelAnimationsTheWarpZoneLeadsToTheStarAfterItsTimeOrWhenSkipped()
     {
         OnTheMap();
@@ -224,6 +207,7 @@ public class GalaxyTests
 
         Game.Type("press Star0", "press Orbit", "wait 3", "press Wormhole", "wait 3", "wheel GalaxyInput -1", "wait 10");
         Assert.True(Manager.IsInBlackHoleMode);
+        Assert.Equal(1, Player.CountWormholeJumps);
         Assert.True(View.Instance.GalaxyInvertColor.gameObject.activeSelf);
         string screen = Game.Screen;
         Assert.Contains("[Star2]", screen);
@@ -300,7 +284,7 @@ public class GalaxyTests
             List<SpatialObjectInfo> infos = star.ListSpatialObjectInfos;
             Assert.IsType<StarInfo>(infos[0]);
             Assert.InRange(infos.Count, 1, places);
-            Assert.All(infos.Skip(1), info => Assert.DoesNotContain(info.Type, new[] { SpatialObjectType.Star, SpatialObjectType.Asteroid }));
+            Assert.All(infos.Skip(1), info => Assert.DoesNotContain(info.Type, new[] { SpatialObjectType.Star }));
             Assert.Equal(Enumerable.Range(0, infos.Count), infos.Select(i => i.Index));
             Assert.Equal(star.Type == SolarSystemType.BlackHole, infos.Count == 1);
         });

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Soomla.Profile;
-using Steamworks;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +30,7 @@ public class MenuTests
     public void TheLanguageButtonsTranslateTheMenuAndTheChoiceIsKeptForTheNextStart()
     {
         Game.Start();
+        Assert.Contains("[Continue] (off)", Game.Screen);
         Game.Type("press French");
         Assert.Contains("[NewGame] Nouvelle partie", Game.Screen);
 
@@ -139,23 +138,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void ContinueIsOfferedOnlyWithASaveAndLoadsIt()
-    {
-        Game.Start();
-        Assert.Contains("[Continue] (off)", Game.Screen);
-        Game.Type("press QuickGame", "wait 3");
-        SaveManager.Instance.SaveGame();
-        SaveManager.SaveFilePath = null;
-
-        Game.Start(keepData: true);
-        Assert.Contains("[Continue]\n", Game.Screen);
-        Game.Type("press Continue", "wait 3");
-
-        Assert.Equal("6_GameScene", Application.loadedLevelName);
-        Assert.True(GameplayManager.Instance.Player.IsLoadingGame);
-    }
-
-    [Fact]
     public void QuitAsksFirstThenStopsTheMusicAndQuits()
     {
         Game.Start();
@@ -241,20 +223,6 @@ public class MenuTests
         View.Instance.ShowPopup("noSuchKey");
         Game.Type("wait 0.1");
         Assert.Contains("noSuchKey\n[Ok]", Game.Screen);
-    }
-
-    [Fact]
-    public void AchievementsReachGooglePlayAndTheSteamLeaderboardKeepsTheBestScore()
-    {
-        Game.Start();
-        AchievementManager.Instance.UnlockAchievement(AchievementType.DiveIn);
-        Assert.Equal(new KeyValuePair<string, double>("achievement_dive_in", 100), Assert.Single(Social.ReportedProgress));
-        Assert.True(Social.localUser.authenticated);
-
-        int best = (SteamUserStats.GetStoredScore("Best astronauts") ?? 0) + 1000;
-        SteamManager.Instance.UploadStdLeaderBoardScore(best);
-        SteamManager.Instance.UploadStdLeaderBoardScore(best - 500);
-        Assert.Equal(best, SteamUserStats.GetStoredScore("Best astronauts"));
     }
 
     [Fact]

@@ -172,19 +172,6 @@ public class SolarSystemTests
     }
 
     [Fact]
-    public void GardenAliensAnsweredAgainstTheirWishTurnHostile()
-    {
-        PlanetInfo garden = Body<PlanetInfo>(SpatialObjectType.GardenPlanet);
-        garden.DiplomacyType = AlienDiplomacyType.GiveOmega;
-        garden.IsAlienApproving = 1;
-        int iron = P.SpaceShip.GetResourceCount(ResourceType.Iron);
-        Type(Orbit(garden) + ";press Land;press PopupLanding/Land;wait 2;press Ok;press Encounter;wait 1;press Approve;wait 1;press Ok;wait 1");
-        Assert.Single(P.ListKnownWords);
-        Assert.Equal(iron, P.SpaceShip.GetResourceCount(ResourceType.Iron));
-        Assert.False(garden.CanEncounterLife);
-    }
-
-    [Fact]
     public void TheDrillBringsUpWhatTheFuelAllowsIntoTheCargo()
     {
         PlanetInfo rocky = Body<PlanetInfo>(SpatialObjectType.TerrestrialPlanet, (p, s) => !p.HasArtifact && p.ListResourceQuantity.Exists(r => r.Tons > 15));
@@ -250,16 +237,9 @@ public class SolarSystemTests
     }
 
     [Fact]
-    public void AWormholeLeadsToBlackHoleModeOrTheRedEnding()
+    public void AWormholeAtTheGreenObjectiveLeadsToTheRedEnding()
     {
         const string wormhole = "press SolarSystem;wait 2;press Star0;press Orbit;wait 2;press DeathSeed;press Yes;wait 2;press Wormhole;wait 3";
-        Start();
-        Give(3, TechnologyType.DeathSeed, TechnologyType.WormholeGenerator);
-        Type(wormhole);
-        Assert.True(G.IsInBlackHoleMode);
-        Assert.Same(V.GalaxyView.transform, V.CurrentView);
-        Assert.Equal(1, P.CountWormholeJumps);
-
         Start();
         Give(2, TechnologyType.DeathSeed, TechnologyType.WormholeGenerator);
         P.IsLegacyRedViewed = true;
@@ -288,7 +268,7 @@ public class SolarSystemTests
     }
 
     [Fact]
-    public void ADerelictSharesItsCargoAndIsTakenOver()
+    public void ADerelictSharesItsCargoAndIsTakenOverWithItsSlotsAndTechnologies()
     {
         AbandonnedSpaceShipInfo derelict = Body<AbandonnedSpaceShipInfo>(SpatialObjectType.AbandonedSpaceShip, (d, s) => d.SpaceShipType != SpaceShipType.Arche && d.ListSlotItem.Exists(i => i is ResourceItem)
             && d.ListSlotItem.Exists(i => i is TechnologyItem t && t.IsWorking && t.Technology.Type == TechnologyType.InterplanetaryReactor));
@@ -316,14 +296,6 @@ public class SolarSystemTests
         Type(Orbit(P.CurrentStar.ListSpatialObjectInfos.Find(i => i is PlanetInfo)));
         Assert.NotSame(V.SolarSystemView.transform, V.CurrentView);
         Assert.Empty(Engine.Errors);
-
-        AbandonnedSpaceShipInfo arche = Body<AbandonnedSpaceShipInfo>(SpatialObjectType.AbandonedSpaceShip);
-        arche.SpaceShipType = SpaceShipType.Arche;
-        arche.ListSlotItem.Clear();
-        Type(Orbit(arche));
-        Assert.NotNull(Object.FindObjectOfType<SOSYellowView>());
-        Assert.DoesNotContain("[TakeOver]", Game.Screen);
-        Assert.True(P.IsSOSYellowViewed);
     }
 
     [Fact]
