@@ -246,7 +246,6 @@ public class AdventureTests
     public void ThePauseMenuOpensTheOptionsAndTheDebugPopup()
     {
         QuickGame(true);
-        GameplayManager.Instance.SetGaugeValues(50, 50, 50);
         Game.Type("key Escape", "press Options");
         Assert.Contains("[MusicVolume]", Game.Screen);
         Press("Cancel", "Debug");
