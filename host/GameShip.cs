@@ -30,6 +30,7 @@ public static partial class Scenes
         }
         ship.ui.ButtonTechnology = Build.Child(view.SpaceShipPanelView, "ButtonTechnology").transform;
         ship.ui.BackButton = (RectTransform)Build.Button(ship, view, "BackToPreviousView", "Back").transform;
+        ship.ui.BackButton.gameObject.SetActive(false);
         ship.ui.AnimatorSpaceShip = Build.Add<Animator>(ship.gameObject);
         // The garden leaves the player only the ship to open after an encounter, and expects
         // the player back to take off.
@@ -231,6 +232,8 @@ public static partial class Scenes
             animator.SetBool("IsShowed", false);
         }
         main.ui.PauseButton = Build.Button(main, main, "ShowPausePanel", "Pause").transform;
+        // The ship view's Back returns to the garden as it was left, with its lone ship button.
+        Build.Wire(view.SpaceShipView.ui.BackButton.GetComponent<Button>().onClick, main, "ChangeSpaceShipButtonVisibility", "true");
 
         view.Gauges = Build.Child(main, "Gauges").transform;
         foreach (string name in new[] { "Fuel", "Oxygen", "Hull" })

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// On the root of each view. ChangeView makes this view View.CurrentView and activates it; once the
 /// fade to black is complete, the view left gets "UnloadView" and is deactivated (unless this view
-/// is drawn over it), this view gets "LoadView", then the action runs.
+/// is drawn over it), this view is active again and gets "LoadView", then the action runs.
 /// The messages are broadcast, so sub-views below the root (e.g. those of the orbital view) get
 /// them too while they are active.
 /// </summary>
@@ -61,6 +61,8 @@ public class ViewConfiguration : MonoBehaviour
                     previous.gameObject.SetActive(false);
                 }
             }
+            // The view left may have hidden this one in its UnloadView (the found resources hide the ship view).
+            gameObject.SetActive(true);
             BroadcastMessage("LoadView", SendMessageOptions.DontRequireReceiver);
             if (afterLoad != null)
             {

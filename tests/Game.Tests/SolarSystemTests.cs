@@ -168,6 +168,9 @@ public class SolarSystemTests
         Assert.DoesNotContain("[SolarSystem]", Game.Screen);
         Type("press Back;wait 2");
         Assert.Same(V.GardenView, V.CurrentView);
+        Type("press TakeOff;press PopupTakeOff/TakeOff;wait 2;press SpaceShip;wait 2");
+        Assert.Contains("[Galaxy]", Game.Screen);
+        Assert.Contains("[SolarSystem]", Game.Screen);
         Assert.Empty(Engine.Errors);
     }
 
@@ -214,6 +217,16 @@ public class SolarSystemTests
         Assert.Contains("[FoundSlot0/ResourceItem(Clone)]", Game.Screen);
         Type("press Leave;wait 2");
         Assert.Same(V.OrbitalStarView.transform, V.CurrentView);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheShipButtonLeavesTheFoundResourcesForTheShip()
+    {
+        PlanetInfo gas = Body<PlanetInfo>(SpatialObjectType.GasPlanet, (p, s) => p.HasResources());
+        Type(Orbit(gas) + ";press Probe;press PopupProbe/Probe;wait 2;press SpaceShip;wait 3");
+        Assert.Contains("[Slot0", Game.Screen);
+        Assert.Contains("[MaintenanceFuel]", Game.Screen);
         Assert.Empty(Engine.Errors);
     }
 
