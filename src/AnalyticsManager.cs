@@ -9,6 +9,7 @@ public class AnalyticsManager : MonoBehaviour
 {
 	public static AnalyticsManager Instance;
 	private float _startGameTime;
+	private bool _isQuitting;
 
 	private void OnEnable ()
 	{
@@ -63,13 +64,16 @@ public class AnalyticsManager : MonoBehaviour
 
 	private void OnDisable()
 	{
-		// Both OnDisable and OnApplicationQuit call EndGame, so a quit may send GameDuration
-		// twice.
-		EndGame();
+		// A quit sends GameDuration from OnApplicationQuit, before the objects are disabled.
+		if (!_isQuitting)
+		{
+			EndGame();
+		}
 	}
 
 	private void OnApplicationQuit()
 	{
+		_isQuitting = true;
 		EndGame();
 	}
 

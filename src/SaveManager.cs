@@ -121,9 +121,9 @@ public class SaveManager : MonoBehaviour
     {
         // Decrypt .Sav file
         MemoryStream test = new MemoryStream();
-        // DecryptFile logs and swallows any exception, so a missing or unreadable file leaves the
-        // stream empty or partial; rewinding to 0 is still needed because the decrypt loop leaves
-        // Position at the end, and Load would otherwise read nothing.
+        // DecryptFile logs and throws on any failure of a missing or unreadable file; rewinding to
+        // 0 is needed because the decrypt loop leaves Position at the end, and Load would
+        // otherwise read nothing.
         DecryptFile(SaveFilePath, test, EncryptionKey);
         test.Position = 0;
 
@@ -569,9 +569,6 @@ public class SaveManager : MonoBehaviour
     /// </summary>
     public void SaveGame()
     {
-        // The saved-progress message is shown before the document is built and written, so it
-        // appears even if writing later fails.
-        MainView.Instance.ShowProgressSaved();
         XmlDocument docSave = new XmlDocument();
         XmlNode root = docSave.CreateElement("Root");
         docSave.AppendChild(root);
@@ -741,7 +738,11 @@ public class SaveManager : MonoBehaviour
         // The document is written into the memory stream first; the position is rewound so the
         // encrypt loop reads from the start.
         memoryStream.Position = 0;
-        EncryptFile(memoryStream, SaveFilePath, EncryptionKey);
+        // The saved-progress message shows only once the file is written.
+        if (EncryptFile(memoryStream, SaveFilePath, EncryptionKey))
+        {
+            MainView.Instance.ShowProgressSaved();
+        }
     }
 
     private List<T> LoadGameList<T>(XmlDocument doc, string nodeName)
@@ -872,10 +873,10 @@ public class SaveManager : MonoBehaviour
     #region Cipher Method
 
     /// <summary>
-    /// Any failure is only logged, so a failed save leaves no error for the caller; FileMode.Create
-    /// truncates the old file first, so a failure mid-write can leave a partial save.
+    /// A failure is logged and returns false; FileMode.Create truncates the old file first, so a
+    /// failure mid-write can leave a partial save.
     /// </summary>
-    private void EncryptFile(MemoryStream stream, string outputFile, string skey)
+    private bool EncryptFile(MemoryStream stream, string outputFile, string skey)
     {
         try
         {
@@ -912,16 +913,18 @@ public class SaveManager : MonoBehaviour
                     }
                 }
             }
+            return true;
         }
         catch (Exception exp)
         {
             UnityEngine.Debug.LogError(exp.Message);
+            return false;
         }
     }
 
     /// <summary>
     /// Static because it touches only its arguments and constants; the key and IV must match
-    /// EncryptFile exactly or decryption fails with a padding error, which is logged and swallowed.
+    /// EncryptFile exactly or decryption fails with a padding error, which is logged and thrown on.
     /// </summary>
     private static void DecryptFile(string inputFile, MemoryStream stream, string skey)
     {
@@ -961,6 +964,7 @@ public class SaveManager : MonoBehaviour
         catch (Exception exp)
         {
             UnityEngine.Debug.LogError(exp.Message);
+            throw;
         }
     }
 

@@ -663,7 +663,7 @@ public class SpaceShip : MonoBehaviour
         bool iterate = true;
         while (totalQuantity > 0 && iterate)
         {
-            EmptySlot emptySlot = this.GetResourceItemForNewResource(resourceType);
+            EmptySlot emptySlot = onlyEmptySlot ? this.GetEmptySlot() : this.GetResourceItemForNewResource(resourceType);
             if (emptySlot != null)
             {
                 ResourceItem takenResourceItem = emptySlot.Item as ResourceItem;
@@ -782,8 +782,6 @@ public class SpaceShip : MonoBehaviour
     /// </summary>
     public void RepairSlot()
     {
-        SoundReference.Instance.PlayRepair();
-
         EmptySlot currentEmptySlot = GameplayManager.Instance.CurrentEmptySlot;
         this.LoseResource(currentEmptySlot.SpaceShip.ResourceBrokenSlot, 1);
         currentEmptySlot.IsBroken = false;

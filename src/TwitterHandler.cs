@@ -19,6 +19,11 @@ public class TwitterHandler : MonoBehaviour
 
     public AudioClip captureFx;
 
+    // The handlers given to the static events, removed again when this object is destroyed.
+    private System.Action<UserProfile, string> _onLoginFinished;
+    private System.Action<Provider, string, string> _onLoginFailed;
+    private System.Action<Provider, string> _onAddAppRequestFailed;
+
     public void onTwitterPopupOk()
     {
         twitterSending.SetActive(false);
@@ -66,16 +71,16 @@ public class TwitterHandler : MonoBehaviour
     void Start()
     {
         // The screenshot upload starts only after a successful login.
-        ProfileEvents.OnLoginFinished += (UserProfile UserProfile, string payload) =>
+        ProfileEvents.OnLoginFinished += _onLoginFinished = (UserProfile UserProfile, string payload) =>
         {
             base.StartCoroutine(UploadScreenshot());
         };
-        ProfileEvents.OnLoginFailed += (Provider provider, string message, string payload) =>
+        ProfileEvents.OnLoginFailed += _onLoginFailed = (Provider provider, string message, string payload) =>
         {
             // Login and app request failures reuse the cancel handler with no action type.
             onSocialActionCancelled(provider, null, message);
         };
-        ProfileEvents.OnAddAppRequestFailed += (Provider provider, string message) =>
+        ProfileEvents.OnAddAppRequestFailed += _onAddAppRequestFailed = (Provider provider, string message) =>
         {
             onSocialActionCancelled(provider, null, message);
         };
@@ -85,6 +90,17 @@ public class TwitterHandler : MonoBehaviour
         ProfileEvents.OnSocialActionFailed += onSocialActionFailed;
         // Called after the handlers are subscribed so early events are caught.
         SoomlaProfile.Initialize();
+    }
+
+    void OnDestroy()
+    {
+        ProfileEvents.OnLoginFinished -= _onLoginFinished;
+        ProfileEvents.OnLoginFailed -= _onLoginFailed;
+        ProfileEvents.OnAddAppRequestFailed -= _onAddAppRequestFailed;
+        ProfileEvents.OnSocialActionStarted -= onSocialActionStarted;
+        ProfileEvents.OnSocialActionFinished -= onSocialActionFinished;
+        ProfileEvents.OnSocialActionCancelled -= onSocialActionCancelled;
+        ProfileEvents.OnSocialActionFailed -= onSocialActionFailed;
     }
 
     public void UploadScreenshotAfterLogin()
@@ -111,6 +127,8 @@ public class TwitterHandler : MonoBehaviour
         // Reads the score saved under CurrentScore, or 0 if none was saved.
         int score = PlayerPrefs.GetInt("CurrentScore", 0);
         SoomlaProfile.UploadImage(Provider.TWITTER, string.Format("I just scored {0} in Out There: Ω Edition by @ExampleStudio. And this is my ship! http://www.game.example", score), "OutThereScore.png", tex2D);
+        // The image is handed on by then; the texture is not kept.
+        Destroy(tex2D);
 
         // Logged right after handing off the upload; success or failure comes later through the
         // social action events.

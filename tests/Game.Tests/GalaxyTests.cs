@@ -160,14 +160,19 @@ public class GalaxyTests
     {
         OnTheMap();
         Stars[1].IsExplored = true;
+        // A save that cannot be written does not tell the player it is saved.
+        Directory.CreateDirectory(SaveManager.SaveFilePath);
         Game.Type("press Star1", "press Travel", "wait 3");
-        Assert.True(File.Exists(SaveManager.SaveFilePath));
+        Assert.Null(MainView.Instance.ui.ProgressSaved.LastState);
         Assert.Same(GalaxyView.Instance.transform, Current);
+        Directory.Delete(SaveManager.SaveFilePath);
 
         Player.SpaceFolderRange = 10000;
         Stars[Manager.PositionRedObjective].onClick();
         Game.Type("wait 1", "press Travel", "wait 15");
 
+        Assert.True(File.Exists(SaveManager.SaveFilePath));
+        Assert.Equal("ProgressSaved", MainView.Instance.ui.ProgressSaved.LastState);
         Assert.Same(View.Instance.SolarSystemView.transform, Current);
         List<string> reported = Social.ReportedProgress.Select(p => p.Key).ToList();
         Assert.Contains(Data.Instance.Achievements.Find(a => a.Type == AchievementType.ReachStar30).GoogleID, reported);

@@ -35,11 +35,6 @@ public static class Game
         Engine.Platform = platform;
         Engine.QuitRequested = false;
         typeof(SteamManager).GetField("s_EverInialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        // A new start has no handlers left from the scenes of an earlier one.
-        foreach (FieldInfo handlers in typeof(Soomla.Profile.ProfileEvents).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-        {
-            handlers.SetValue(null, null);
-        }
         Scenes.Start();
         Engine.Run(seconds);
     }

@@ -228,6 +228,8 @@ public class MenuTests
     [Fact]
     public void TheScoreIsTweetedFromTheGameOver()
     {
+        // The first game's destroyed handler leaves the social events to the second's.
+        Game.QuickGame();
         Game.QuickGame();
         SoomlaProfile.LastPostedMessage = null;
         Game.Type("press Pause", "press GiveUp", "wait 2", "press Tweet", "wait 0.5");
