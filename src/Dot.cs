@@ -30,6 +30,8 @@ public class Dot : MonoBehaviour
     /// </summary>
     private float _startTimeShow = float.MaxValue;
     private float _starTimeHide = float.MaxValue;
+    private Coroutine _showAnimation;
+    private Coroutine _hideAnimation;
 
     public void Show(float index, bool isTravelling)
     {
@@ -37,8 +39,8 @@ public class Dot : MonoBehaviour
         // Delay grows with the index: with 0.5 s per dot, index 4 starts after 2 s.
         _startTimeShow = index * (isTravelling ? FadingDurationTravel : FadingDuration);
         _starTimeHide = float.MaxValue;
-        StartCoroutine(LaunchShowAnimation());
-        StopCoroutine(LaunchHideAnimation ());
+        _showAnimation = StartCoroutine(LaunchShowAnimation());
+        if (_hideAnimation != null) StopCoroutine(_hideAnimation);
     }
 
     public void Hide(float index, bool isTravelling)
@@ -48,11 +50,11 @@ public class Dot : MonoBehaviour
         if (State == DotState.Visible)
         {
             _starTimeHide = index * (isTravelling ? FadingDurationTravel : FadingDuration);
-            StartCoroutine(LaunchHideAnimation());
+            _hideAnimation = StartCoroutine(LaunchHideAnimation());
         }
         else{
             _startTimeShow = float.MaxValue;
-            StopCoroutine(LaunchShowAnimation());
+            if (_showAnimation != null) StopCoroutine(_showAnimation);
         }
         State = DotState.Deactivated;
     }

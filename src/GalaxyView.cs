@@ -177,7 +177,7 @@ public class GalaxyView : MonoBehaviour
             // The 4x and 8x copies scatter extra stars further along each axis from the same walk
             // point, widening the band without extra random draws.
             CreateSolarSystem(initialPosition.x + 4 * offset.x, initialPosition.y + offset.y, ref index);
-            CreateSolarSystem(initialPosition.x + offset.x, initialPosition.y + 4 * offset.x, ref index);
+            CreateSolarSystem(initialPosition.x + offset.y, initialPosition.y + 4 * offset.x, ref index);
 
             CreateSolarSystem(initialPosition.x + 8 * offset.x, initialPosition.y + offset.y, ref index);
             CreateSolarSystem(initialPosition.x + offset.y, initialPosition.y + 8 * offset.x, ref index);
@@ -811,9 +811,8 @@ public class GalaxyView : MonoBehaviour
     public void HideDots(bool inverseConsumption = false)
     {
         float totalAmountDotVisible = 0;
-        // This count includes only fully visible dots, while the loop also hides dots that are
-        // still appearing.
-        int nbDotVisible = _listDotCache.FindAll(dot => dot.State == Dot.DotState.Visible && dot.gameObject.activeSelf).Count;
+        // Dots still appearing are counted as the loop hides them too.
+        int nbDotVisible = _listDotCache.FindAll(dot => (dot.State == Dot.DotState.Visible || dot.State == Dot.DotState.Activated) && dot.gameObject.activeSelf).Count;
 
         foreach (Dot dot in _listDotCache)
         {
@@ -1163,7 +1162,7 @@ public class GalaxyView : MonoBehaviour
         range *= 2;
 
         var radFOV = View.Instance.CameraStars.fieldOfView / 180 * Mathf.PI;
-        var distanceHypothenuse = Mathf.Sqrt(range * range / (2 - Mathf.Cos(radFOV)));
+        var distanceHypothenuse = Mathf.Sqrt(range * range / (2 - 2 * Mathf.Cos(radFOV)));
 
         float distance = -Mathf.Sqrt(distanceHypothenuse * distanceHypothenuse - Mathf.Pow(range / 2, 2));
         distance /= View.Instance.CameraStars.aspect;

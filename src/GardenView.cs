@@ -436,8 +436,9 @@ public class GardenView : MonoBehaviour
       }
       else
       {
-        // Preselects the first owned resource. This assumes icon 0 is not already white; otherwise
-        // the toggle would clear the selection.
+        // Preselects the first owned resource. Icon 0 is grayed first, since a white one would be
+        // toggled off.
+        ui.ResourceIcons[0].color = Color.gray;
         SelectResource(0);
         ShowDialogue(ui.GiveResourceDialogue);
       }

@@ -28,6 +28,7 @@ public class PopupAdventure : Popup {
   private Adventure _adventure;
 
   private bool _needRefresh;
+  private UnityEngine.Events.UnityAction<float> _scrollBarListener;
 
   /// <summary>
   /// The adventure must be stored before base.Show, which triggers LoadInfo.
@@ -128,11 +129,13 @@ public class PopupAdventure : Popup {
         }
       }
     }
-    // A listener is added on every LoadInfo without removing older ones, so they pile up across
-    // shows.
-    ScrollBar.onValueChanged.AddListener((a) => {
-      OnScrollBarValueChanged();
-    });
+    // One listener serves every show, so a scroll runs the handler once.
+    if (_scrollBarListener == null) {
+      _scrollBarListener = (a) => {
+        OnScrollBarValueChanged();
+      };
+      ScrollBar.onValueChanged.AddListener(_scrollBarListener);
+    }
     base.LoadInfo();
   }
 

@@ -206,12 +206,12 @@ public class PopupStar : Popup
 
 	/// <summary>
 	/// Icon 0 means "none"; icons 1 to 3 show a count, so each list needs four entries and counts
-	/// above 3 go out of range.
+	/// above 3 show three icons.
 	/// </summary>
 	void ShowInterferometerIndicator(int countPlanet, List<RectTransform> listIcons){
 		listIcons [0].gameObject.SetActive (countPlanet == 0);
 		int i=0;
-		for (i=1; i<=countPlanet; i++) {
+		for (i=1; i<=countPlanet && i<4; i++) {
 			listIcons [i].gameObject.SetActive (true);
 		}
 		for (;i<4; i++) {

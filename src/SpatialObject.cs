@@ -56,7 +56,7 @@ public class SpatialObject : MonoBehaviour
 
     /// <summary>
     /// The Selected flag is cleared only while the solar system view is the current view. Otherwise
-    /// it stays set.
+    /// it stays set. deselectObject also clears the player's selected object.
     /// </summary>
     public void HideSelection(bool deselectObject = true)
     {
@@ -66,6 +66,10 @@ public class SpatialObject : MonoBehaviour
             {
                 this.ui.Selection.SetBool("Selected", false);
             }
+        }
+        if (deselectObject)
+        {
+            GameplayManager.Instance.Player.SelectedSpatialObjectInfo = null;
         }
     }
 

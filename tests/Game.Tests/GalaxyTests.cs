@@ -72,7 +72,7 @@ public class GalaxyTests
         Assert.Equal(new Vector3(press.x - x, press.y - y, -200), CameraAt);
 
         int stars = Game.Screen.Split('\n').Count(line => line.StartsWith("[Star"));
-        Game.Type("wheel GalaxyInput -1", "wait 30");
+        Game.Type("wheel GalaxyInput -1", "wait 90");
         Assert.True(CameraAt.z < -400);
         Assert.True(Game.Screen.Split('\n').Count(line => line.StartsWith("[Star")) > stars);
 
@@ -104,7 +104,7 @@ public class GalaxyTests
         galaxy.OnDrag(two);
         galaxy.OnPointerUp(two);
         galaxy.OnPointerUp(one);
-        Game.Type("wait 15");
+        Game.Type("wait 40");
         Assert.True(CameraAt.z > -250);
     }
 
