@@ -14,11 +14,10 @@ public class ContextualMenu : MonoBehaviour
 
     private TechnologyItem _technologyItem;
 
-    private void FixedUpdate()
+    private void Update()
     {
-
-        // Any touch counts, but the hit test uses Input.mousePosition, which Unity also sets from
-        // the first touch.
+        // Read each frame, as a button down holds for one frame only. Any touch counts, but the
+        // hit test uses Input.mousePosition, which Unity also sets from the first touch.
         if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || Input.touchCount > 0)
         {
             RectTransform t = this.GetComponent<RectTransform>();

@@ -65,8 +65,9 @@ public class ResourceItem : SlotItem
             if (t == 1)
             {
                 _isDroping = false;
-                HideDropIcon();
+                // The flight ends first, as HideDropIcon leaves a flying item's icon as it is.
                 _startTimeMoving = float.MinValue;
+                HideDropIcon();
 
                 // Merging into a stack with a combined total above 20 fills that stack to 20 and
                 // keeps the rest here. Example: 15 + 12 fills one stack to 20 and leaves 7, which

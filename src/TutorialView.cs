@@ -100,7 +100,8 @@ public class TutorialView : MonoBehaviour
 
         if (a_step.ShowPopupTutorial)
         {
-            ui.PopupTutorial.Description.text = AdventureReader.ReadTutorial(_textId - 1);
+            // NextStep reads the popup's text before the tooltip's.
+            ui.PopupTutorial.Description.text = AdventureReader.ReadTutorial(_textId - (a_step.ShowTooltipTutorial ? 2 : 1));
         }
 
         if (a_step.ShowTooltipTutorial)
@@ -112,7 +113,9 @@ public class TutorialView : MonoBehaviour
     public void NextStepAfterChangeView()
     {
         Debug.Log("NextStepAfterChangeView");
-        StartCoroutine(NextStepAsync());
+        // A second click within the wait restarts it, so the step goes on once.
+        StopCoroutine("NextStepAsync");
+        StartCoroutine("NextStepAsync");
     }
 
     public void NextStepAfterChangeView(BaseEventData eventData)

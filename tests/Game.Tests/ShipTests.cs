@@ -67,6 +67,14 @@ public class ShipTests
         Assert.Contains("[Slot0] Hydrogen 11\n", Game.Screen);
         Assert.Contains("[Slot4] Hydrogen 4\n", Game.Screen);
 
+        // A click outside the context menu closes it, also on frames with no physics step.
+        Game.Type("down Slot0/ResourceItem(Clone) right", "up");
+        Time.fixedDeltaTime = 1;
+        Game.Type("down Galaxy", "up");
+        Time.fixedDeltaTime = 0.02f;
+        Game.Type("wait 0.5");
+        Assert.False(View.Instance.ContextuelResourceMenu.gameObject.activeSelf);
+
         Game.Type("down Slot4/ResourceItem(Clone)", "mouse 1800 900", "wait 0.3");
         Assert.True(GameplayManager.Instance.SelectedResourceItem.ui.DropIcon.gameObject.activeSelf);
         Game.Type("up", "press Drop", "wait 1");
