@@ -209,7 +209,7 @@ public class SoundReference : MonoBehaviour
     // ========================================================
     // ===============  SOUND METHODS  ========================
     // ========================================================
-    public void PlaySound(AudioClip audioClip)
+    public void PlaySound(AudioClip audioClip, bool loop = false)
     { 
         if (AudioSource != null) 
         {
@@ -220,11 +220,19 @@ public class SoundReference : MonoBehaviour
                 AudioSource.Stop();
             }
             _startFadeOut = float.MinValue;
-            // Resets looping; the looping effects set loop again before calling here, after which
-            // this line turns it back off.
-            AudioSource.loop = false;
             AudioSource.volume = GameplayManager.Instance.Parameters.SoundVolume;
-            AudioSource.PlayOneShot(audioClip);
+            // A looping effect plays as the source's clip until StopSound, since a one-shot never
+            // loops; other effects play over it.
+            if (loop)
+            {
+                AudioSource.loop = true;
+                AudioSource.clip = audioClip;
+                AudioSource.Play();
+            }
+            else
+            {
+                AudioSource.PlayOneShot(audioClip);
+            }
             // Muting follows the sound setting at each play, so a change takes effect on the next
             // effect.
             AudioSource.mute = !GameplayManager.Instance.Parameters.SoundState;
@@ -296,20 +304,17 @@ public class SoundReference : MonoBehaviour
     
     public void PlayFuel()
     {
-        AudioSource.loop = true; 
-        PlaySound(SoundData.Fuel.Reference);
+        PlaySound(SoundData.Fuel.Reference, true);
     }
     
     public void PlayOxygen()
     {
-        AudioSource.loop = true; 
-        PlaySound(SoundData.Vital.Reference);
+        PlaySound(SoundData.Vital.Reference, true);
     }
 
     public void PlayHull()
     {
-        AudioSource.loop = true; 
-        PlaySound(SoundData.Hull.Reference);
+        PlaySound(SoundData.Hull.Reference, true);
     }
 
     public void PlayTechWin()

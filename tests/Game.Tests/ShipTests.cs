@@ -110,7 +110,12 @@ public class ShipTests
 
         Drag("Slot0", "MaintenanceFuel");
         Game.Type("wait 2");
-        Game.Type("down Slot1/ResourceItem(Clone) right", "up", "press UseForHull", "wait 5");
+        Game.Type("down Slot1/ResourceItem(Clone) right", "up", "press UseForHull");
+        AudioSource sound = SoundReference.Instance.AudioSource;
+        Assert.True(sound.loop);
+        Assert.Same(SoundReference.Instance.SoundData.Hull.Reference, sound.clip);
+        Game.Type("wait 5");
+        Assert.False(sound.loop);
 
         // Hydrogen gives 2 fuel a ton, iron 2 hull a ton: 95, 97, 99, then 100.
         Assert.Equal(100, GameplayManager.Instance.Player.Fuel);
