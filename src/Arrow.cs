@@ -50,7 +50,7 @@ public class Arrow : MonoBehaviour
         // The canvas is taken as 800 units high. Its width follows the aspect ratio: 1920x1080
         // gives 800 * 1.777 = 1422.2.
         float canvasHeight = 800;
-        float canvasWidth = canvasHeight * ((float)Screen.width / (float)Screen.height);
+        float canvasWidth = canvasHeight * ((float)Screen.width / Screen.height);
 
         Vector2 spot = new Vector2((boundingPos.x - 0.5f) * canvasWidth, (boundingPos.y - 0.5f) * canvasHeight);
         

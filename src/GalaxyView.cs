@@ -1361,7 +1361,7 @@ public class GalaxyView : MonoBehaviour
 
         for (int i = 0; i < Stars.Count; ++i)
         {
-            var distanceToStar = 1.1275f * Vector3.Distance((Vector3)Stars[i].RectTransform.anchoredPosition, (Vector3)GameplayManager.Instance.Player.CurrentStar.RectTransform.anchoredPosition);
+            var distanceToStar = 1.1275f * Vector3.Distance(Stars[i].RectTransform.anchoredPosition, GameplayManager.Instance.Player.CurrentStar.RectTransform.anchoredPosition);
             if(distanceToStar <= range)
             {
                 nearIndex.Add(i);

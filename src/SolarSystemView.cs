@@ -234,15 +234,15 @@ public class SolarSystemView : MonoBehaviour {
 				case SpatialObjectType.GardenPlanet:
 					// Gas, terrestrial and garden planets share one prefab. SetRendering gives
 					// each its look from the PlanetInfo.
-					so = (Instantiate((RenderingReference.Instance.RenderingData.PrefabPlanet.Reference) as Transform, placeHolder.transform.position, Quaternion.identity) as Transform).GetComponent<SpatialObject>();
+					so = (Instantiate(RenderingReference.Instance.RenderingData.PrefabPlanet.Reference, placeHolder.transform.position, Quaternion.identity) as Transform).GetComponent<SpatialObject>();
 					(so as SOPlanet).SetRendering(soInfo as PlanetInfo);
 					break;
 				case SpatialObjectType.SpaceStation:
 				case SpatialObjectType.SpaceStationLegacy:
-					so = (Instantiate((RenderingReference.Instance.RenderingData.PrefabSpaceStation.Reference) as Transform, placeHolder.transform.position, Quaternion.identity) as Transform).GetComponent<SpatialObject>();
+					so = (Instantiate(RenderingReference.Instance.RenderingData.PrefabSpaceStation.Reference, placeHolder.transform.position, Quaternion.identity) as Transform).GetComponent<SpatialObject>();
 					break;
 				case SpatialObjectType.AbandonedSpaceShip:
-					so = (Instantiate((RenderingReference.Instance.RenderingData.PrefabAdadonnedShip.Reference) as Transform, placeHolder.transform.position, Quaternion.identity) as Transform).GetComponent<SpatialObject>();
+					so = (Instantiate(RenderingReference.Instance.RenderingData.PrefabAdadonnedShip.Reference, placeHolder.transform.position, Quaternion.identity) as Transform).GetComponent<SpatialObject>();
 					break;
 				case SpatialObjectType.JAStation:
 					// The JAStation is a fixed scene object rather than an instance. It is enabled
