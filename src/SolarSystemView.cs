@@ -222,7 +222,6 @@ public class SolarSystemView : MonoBehaviour {
 		int index = 1;
 		// Entries from 1 onward map to placeholders shifted down by one: info 1 goes to
 		// placeholder 0, info 2 to placeholder 1, and so on.
-		index = 1;
 		for (; index < GameplayManager.Instance.Player.CurrentStar.ListSpatialObjectInfos.Count; index++) {
 			Transform placeHolder = this.ui.SpatialObjectsPlaceHolder[index - 1].transform;
 			placeHolder.gameObject.SetActive(true);
