@@ -60,10 +60,10 @@ public class OrbitalViewGarden : MonoBehaviour
 			View.Instance.PlanetSurface.rotation = Quaternion.Euler(selectedInfo.InitialRotation.x, selectedInfo.InitialRotation.y, 0f);
 			// Lights are found by name on the parent. The front light takes the star's light
 			// colour and the back light comes from the planet rendering.
-			Light component = base.transform.parent.Find("FrontLight").GetComponent<Light>();
-			Light component2 = base.transform.parent.Find("BackLight").GetComponent<Light>();
-			component.color = SolarSystemView.Instance.ui.Star.uiStar.Light.color;
-			component2.color = rendering.BackLight;
+			Light frontLight = base.transform.parent.Find("FrontLight").GetComponent<Light>();
+			Light backLight = base.transform.parent.Find("BackLight").GetComponent<Light>();
+			frontLight.color = SolarSystemView.Instance.ui.Star.uiStar.Light.color;
+			backLight.color = rendering.BackLight;
 			View.Instance.CameraOrbital.gameObject.SetActive(value: true);
 			View.Instance.CameraGUIFx.gameObject.SetActive(value: false);
 		}

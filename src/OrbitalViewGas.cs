@@ -56,10 +56,10 @@ public class OrbitalViewGas : MonoBehaviour
 			}
 			// Lights are found by name on the parent, with the front light matching the star and
 			// the back light coming from the rendering.
-			Light component = base.transform.parent.Find("FrontLight").GetComponent<Light>();
-			Light component2 = base.transform.parent.Find("BackLight").GetComponent<Light>();
-			component.color = SolarSystemView.Instance.ui.Star.uiStar.Light.color;
-			component2.color = rendering.BackLight;
+			Light frontLight = base.transform.parent.Find("FrontLight").GetComponent<Light>();
+			Light backLight = base.transform.parent.Find("BackLight").GetComponent<Light>();
+			frontLight.color = SolarSystemView.Instance.ui.Star.uiStar.Light.color;
+			backLight.color = rendering.BackLight;
 			View.Instance.CameraOrbital.gameObject.SetActive(value: true);
 			View.Instance.CameraGUIFx.gameObject.SetActive(value: false);
 		}

@@ -142,10 +142,10 @@ public class OrbitalViewRocky : MonoBehaviour
 			View.Instance.PlanetRings.gameObject.SetActive(value: false);
 			View.Instance.PlanetTerraformation.gameObject.SetActive(value: false);
 			View.Instance.PlanetSurface.rotation = Quaternion.Euler(planetInfo.InitialRotation.x, planetInfo.InitialRotation.y, 0f);
-			Light component = base.transform.parent.Find("FrontLight").GetComponent<Light>();
-			Light component2 = base.transform.parent.Find("BackLight").GetComponent<Light>();
-			component.color = SolarSystemView.Instance.ui.Star.uiStar.Light.color;
-			component2.color = rendering.BackLight;
+			Light frontLight = base.transform.parent.Find("FrontLight").GetComponent<Light>();
+			Light backLight = base.transform.parent.Find("BackLight").GetComponent<Light>();
+			frontLight.color = SolarSystemView.Instance.ui.Star.uiStar.Light.color;
+			backLight.color = rendering.BackLight;
 			View.Instance.CameraOrbital.gameObject.SetActive(value: true);
 			View.Instance.CameraGUIFx.gameObject.SetActive(value: false);
 		}
