@@ -34,8 +34,7 @@ public class OrbitalViewBlackHole : MonoBehaviour
 				View.Instance.OrbitalRockyView.gameObject.SetActive(value: true);
 				View.Instance.OrbitalGasView.gameObject.SetActive(value: false);
 				View.Instance.OrbitalGardenView.gameObject.SetActive(value: false);
-				OrbitalViewRocky component = View.Instance.OrbitalRockyView.GetComponent<OrbitalViewRocky>();
-				component.LoadView();
+				View.Instance.OrbitalRockyView.GetComponent<OrbitalViewRocky>().LoadView();
 				// The red ending view is passed as the callback, so it changes in after the
 				// orbital view change.
 				View.Instance.OrbitalView.gameObject.GetComponent<ViewConfiguration>().ChangeView(redEndingView.ChangeView);
