@@ -26,17 +26,17 @@ public class OrbitalViewRocky : MonoBehaviour
 
 	public void Land()
 	{
-		int num = GameplayManager.Instance.ComputeFuelConsumptionLandOnRocky();
+		int consumptionFuel = GameplayManager.Instance.ComputeFuelConsumptionLandOnRocky();
 		// Landing is refused only when the cost is greater than the fuel. With a cost of 5 and 5
 		// fuel it succeeds and leaves 0.
-		if (num > GameplayManager.Instance.Player.Fuel)
+		if (consumptionFuel > GameplayManager.Instance.Player.Fuel)
 		{
 			// No fuel is deducted on this path.
 			GameplayManager.Instance.ShowPopupLastChance(null);
 		}
 		else
 		{
-			GameplayManager.Instance.ChangeFuel(-num, notification: true);
+			GameplayManager.Instance.ChangeFuel(-consumptionFuel, notification: true);
 		}
 	}
 
