@@ -289,15 +289,15 @@ public class AdventureView : MonoBehaviour
                         break;
                     }
                     header = LanguageDictionary.Instance.GetInterfaceDesc("equipmentDestroyed");
-                    TechnologyType technologyType4 = GameplayManager.Instance.Player.GetTechnologyType(result.ResultName);
-                    Technology technology4 = Data.Instance.Technologies.Find(t => t.Type == technologyType4);
-                    text = LanguageDictionary.Instance.GetTechnologyName(technology4.abbreviation);
-                    icon = technology4.Icon;
+                    TechnologyType destroyedType = GameplayManager.Instance.Player.GetTechnologyType(result.ResultName);
+                    Technology destroyedTechnology = Data.Instance.Technologies.Find(t => t.Type == destroyedType);
+                    text = LanguageDictionary.Instance.GetTechnologyName(destroyedTechnology.abbreviation);
+                    icon = destroyedTechnology.Icon;
 
                     destroyed = true;
 
                     // The achievement is skipped when the destroyed type resolves to None.
-                    if (technologyType4 != TechnologyType.None)
+                    if (destroyedType != TechnologyType.None)
                     {
                         AchievementManager.Instance.UnlockAchievement(AchievementType.EquipmentDestroyed);
                     }
