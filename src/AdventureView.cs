@@ -471,9 +471,9 @@ public class AdventureView : MonoBehaviour
 
                     // DestroyTechnology takes the key by ref and hands back the name to show in
                     // the same variable.
-                    string bonus = result.Key;
-                    newResult.AddRange(GameplayManager.Instance.Player.DestroyTechnology(ref bonus));
-                    result.ResultName = bonus;
+                    string technologyName = result.Key;
+                    newResult.AddRange(GameplayManager.Instance.Player.DestroyTechnology(ref technologyName));
+                    result.ResultName = technologyName;
 
 
                     break;
