@@ -72,12 +72,12 @@ public class AlienDictionnary : MonoBehaviour
 
 		foreach (Word word in Data.Instance.Words)
 		{
-			string humanToReplace = word.Alien;
+			string replacement = word.Alien;
 			if (GameplayManager.Instance.Player.ListKnownWords.Contains(word.Human))
 			{
-				humanToReplace = LanguageDictionary.Instance.GetWord(word.Human);
+				replacement = LanguageDictionary.Instance.GetWord(word.Human);
 			}
-			phraseTranslated = phraseTranslated.Replace("[" + word.Human + "]", humanToReplace);
+			phraseTranslated = phraseTranslated.Replace("[" + word.Human + "]", replacement);
 		}
 
 		return phraseTranslated;
