@@ -53,11 +53,11 @@ public class NightBeaconGreenView : MonoBehaviour {
 		Animator.SetTrigger ("Hide");
 
 		// Candidate rewards are the upgrades of SpaceFolder the player does not know yet.
-		var listResult = Data.Instance.Technologies.FindAll (t => t.IsUpgradeOf == TechnologyType.SpaceFolder);
+		var listUpgrades = Data.Instance.Technologies.FindAll (t => t.IsUpgradeOf == TechnologyType.SpaceFolder);
 		var listTechToChoose = new List<Technology> ();
-		foreach(var r in listResult){
-			if(!GameplayManager.Instance.Player.ListKnownTechnologies.Contains(r.Type))
-				listTechToChoose.Add(r);
+		foreach(var upgrade in listUpgrades){
+			if(!GameplayManager.Instance.Player.ListKnownTechnologies.Contains(upgrade.Type))
+				listTechToChoose.Add(upgrade);
 		}
 		
 		// If every upgrade is already known, no reward popup opens and the cutscene closes
