@@ -199,8 +199,7 @@ public class GardenView : MonoBehaviour
     {
       // Picks an upper-bound-exclusive value of 1, 2 or 3 (for int arguments as in Unity's
       // Random.Range), so Undefined is skipped and the diplomacyTypes index stays between 0 and 2.
-      int rnd = Dice.Range(1, 4);
-      _planetInfo.DiplomacyType = ((AlienDiplomacyType)rnd);
+      _planetInfo.DiplomacyType = (AlienDiplomacyType)Dice.Range(1, 4);
 
       // If the last diplo type is GiveTech and player knows every tech pick another type.
       if (_planetInfo.DiplomacyType == AlienDiplomacyType.GiveTech && GameplayManager.Instance.Player.ListKnownTechnologies.Count == Data.Instance.Technologies.Count)
@@ -276,8 +275,7 @@ public class GardenView : MonoBehaviour
     if (GameplayManager.Instance.Player.CurrentStar.Index == GameplayManager.Instance.PositionYellowObjective &&
         GameplayManager.Instance.Player.HasResource(ResourceType.Human))
     {
-      var prefab = RenderingReference.Instance.RenderingData.PrefabYellowEnding;
-      View.Instance.InstantiateView(prefab.Reference, true);
+      View.Instance.InstantiateView(RenderingReference.Instance.RenderingData.PrefabYellowEnding.Reference, true);
     }
     else
     {
