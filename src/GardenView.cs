@@ -488,7 +488,7 @@ public class GardenView : MonoBehaviour
     else
       _dialogueToShow = ui.TradeFailedDialogue;
 
-    // The dialogues are swapped in EndPlayerDialogueShow, presumably triggered from this
+    // The dialogues are swapped in EndPlayerDialogueShow, an event of this
     // animation, so the swap happens in step with it.
     ui.Animator.Play("GardenPlanet_PlayerDialogueShow");
   }
