@@ -12,8 +12,8 @@ public class ResourceItemInteractionZone : MonoBehaviour {
         // one that happened during the tutorial.
         View.Instance.SpaceShipView.CountInteractionZone--;
         if (View.Instance.SpaceShipView.CountInteractionZone < 0) { View.Instance.SpaceShipView.CountInteractionZone = 0; }
-        ResourceItem addTentacules = other.transform.GetComponent<ResourceItem>();
-        ComputeDropIconVisibility(addTentacules);
+        ResourceItem resourceItem = other.transform.GetComponent<ResourceItem>();
+        ComputeDropIconVisibility(resourceItem);
     }
 
     public void OnTriggerEnter2D(Collider2D other)
@@ -23,8 +23,8 @@ public class ResourceItemInteractionZone : MonoBehaviour {
             return;
         }
         View.Instance.SpaceShipView.CountInteractionZone++;
-        ResourceItem addTentacules = other.transform.GetComponent<ResourceItem>();
-        ComputeDropIconVisibility(addTentacules);
+        ResourceItem resourceItem = other.transform.GetComponent<ResourceItem>();
+        ComputeDropIconVisibility(resourceItem);
     }
 
     private void ComputeDropIconVisibility(ResourceItem resourceItem)
