@@ -65,17 +65,17 @@ public class AbandonedSpaceShipView : MonoBehaviour
 		}
 		VisitUserGeneratedShip();
 
-		SpaceShip newSpaceShip;
+		SpaceShip newMiniSpaceShip;
 		// Builds a fresh ship of the derelict's type to become the player's ship. The ship shown
 		// on this screen is only a display copy and is destroyed on unload.
-		SpaceShip spaceShip = View.Instance.SpaceShipView.CreateSpaceShip(_otherSpaceShip.Type, out newSpaceShip);
+		SpaceShip spaceShip = View.Instance.SpaceShipView.CreateSpaceShip(_otherSpaceShip.Type, out newMiniSpaceShip);
 		spaceShip.Init(ui.SpecsOtherSpaceShip);
-		newSpaceShip.gameObject.SetActive(false);
+		newMiniSpaceShip.gameObject.SetActive(false);
 
 		// The mini ship shown before boarding is remembered so that DestroyOtherSpaceShip can
 		// remove it. This field stays null when the player does not board.
 		_otherMiniSpaceShip = View.Instance.CurrentMiniSpaceShip;
-		View.Instance.CurrentMiniSpaceShip = newSpaceShip.ui.SpaceShipImage.GetComponent<SpriteRenderer>();
+		View.Instance.CurrentMiniSpaceShip = newMiniSpaceShip.ui.SpaceShipImage.GetComponent<SpriteRenderer>();
 
 
 		for (int i = 0; i < _otherSpaceShip.ui.ListEmptySlot.Count; i++)
