@@ -228,8 +228,7 @@ public class AbandonedSpaceShipView : MonoBehaviour
 		// put it back when the view unloads.
 		_previousCargoPosition = _playerSpaceShip.ui.Cargo.GetComponent<RectTransform>().localPosition;
 
-		Animator mainAnimAnimator = View.Instance.CurrentMiniSpaceShip.transform.parent.GetComponent<Animator>();
-		mainAnimAnimator.Play("SpaceShip_ArriveAbandonnedSpaceShip");
+		View.Instance.CurrentMiniSpaceShip.transform.parent.GetComponent<Animator>().Play("SpaceShip_ArriveAbandonnedSpaceShip");
 		_playerSpaceShip.ui.Cargo.SetParent(ui.SpaceShipCargoPlaceHolder);
 		_playerSpaceShip.HideCargo();
 		RectTransform playerSpaceShipCargoRT = _playerSpaceShip.ui.Cargo.GetComponent<RectTransform>();
