@@ -302,13 +302,13 @@ public class AbandonedSpaceShipView : MonoBehaviour
 		_otherSpaceShip.gameObject.SetActive(true);
 
 		_otherSpaceShip.transform.localScale = Vector2.one;
-		RectTransform emptyRT = _otherSpaceShip.ui.Cargo.GetComponent<RectTransform>();
-		emptyRT.anchorMax = Vector2.one;
-		emptyRT.anchorMin = Vector2.one;
+		RectTransform otherSpaceShipCargoRT = _otherSpaceShip.ui.Cargo.GetComponent<RectTransform>();
+		otherSpaceShipCargoRT.anchorMax = Vector2.one;
+		otherSpaceShipCargoRT.anchorMin = Vector2.one;
 		// Mirrors the player's cargo offset with the sign reversed, so this cargo sits on the
 		// opposite side.
-		emptyRT.localPosition = -new Vector3(emptyRT.sizeDelta.x * 0.5f * 0.65f, emptyRT.sizeDelta.y * 0.5f * 0.65f, 0);
-		emptyRT.localScale = new Vector3(0.65f, 0.65f, 1);
+		otherSpaceShipCargoRT.localPosition = -new Vector3(otherSpaceShipCargoRT.sizeDelta.x * 0.5f * 0.65f, otherSpaceShipCargoRT.sizeDelta.y * 0.5f * 0.65f, 0);
+		otherSpaceShipCargoRT.localScale = new Vector3(0.65f, 0.65f, 1);
 
 		foreach (SlotItem slotItem in abandonedInfo.ListSlotItem)
 		{
