@@ -324,7 +324,7 @@ public class TutorialView : MonoBehaviour
         }
         else if (CurrentStep == 19)
         {
-            View.Instance.GalaxyView.GetComponent<ViewConfiguration>().ChangeView(new System.Action(View.Instance.GalaxyView.ShowRedObjectiveTutorial));
+            View.Instance.GalaxyView.GetComponent<ViewConfiguration>().ChangeView(View.Instance.GalaxyView.ShowRedObjectiveTutorial);
         }
         else if (CurrentStep == 20)
         {
@@ -383,7 +383,7 @@ public class TutorialView : MonoBehaviour
         else if (CurrentStep == 37)
         {
             View.Instance.CurrentView = View.Instance.SpaceShipView.transform;
-            View.Instance.GalaxyView.GetComponent<ViewConfiguration>().ChangeView(new System.Action(View.Instance.GalaxyView.ShowRangeIcon));
+            View.Instance.GalaxyView.GetComponent<ViewConfiguration>().ChangeView(View.Instance.GalaxyView.ShowRangeIcon);
             ChangeStateButtons(View.Instance.GalaxyStars, false);
             ChangeStateButtons(View.Instance.GalaxyInput, true);
         }
