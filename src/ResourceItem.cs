@@ -125,22 +125,22 @@ public class ResourceItem : SlotItem
 
     public void ApplyMaintenance()
     {
-        int v = 0;
+        int gaugeValue = 0;
         if (_maintenanceSlot.SpaceShipResource == SpaceShipResourceType.Fuel)
         {
-            v = GameplayManager.Instance.Player.Fuel;
+            gaugeValue = GameplayManager.Instance.Player.Fuel;
         }
         else if (_maintenanceSlot.SpaceShipResource == SpaceShipResourceType.Oxygen)
         {
-            v = GameplayManager.Instance.Player.Oxygen;
+            gaugeValue = GameplayManager.Instance.Player.Oxygen;
         }
         else if (_maintenanceSlot.SpaceShipResource == SpaceShipResourceType.Hull)
         {
-            v = GameplayManager.Instance.Player.Hull;
+            gaugeValue = GameplayManager.Instance.Player.Hull;
         }
         // When the stat reaches 100, maintenance stops and the leftover tons return to the slot
         // the item came from.
-        if (v == 100)
+        if (gaugeValue == 100)
         {
             _maintenanceIntutorial = true;
             _nextMaintenance = float.MaxValue;
