@@ -122,7 +122,7 @@ public class ContextualMenu : MonoBehaviour
             uiTechnology.ResourceRepairIcon[0].gameObject.SetActive(false);
             uiTechnology.ResourceRepairIcon[1].gameObject.SetActive(false);
 
-            int i = 0;
+            int affordableCount = 0;
 
             for (int j = 0; j < technology.ToRepair.Count; j++)
             {
@@ -130,7 +130,7 @@ public class ContextualMenu : MonoBehaviour
 
                 if (_technologyItem.ParentSlot.SpaceShip.HasResourceQuantity(technology.ToRepair[j].ResourceType, technology.ToRepair[j].Quantity))
                 {
-                    i++;
+                    affordableCount++;
                     uiTechnology.RepairButton.gameObject.SetActive(true);
                     uiTechnology.ResourceRepairIcon[j].sprite = res.IconBuild;
                     uiTechnology.ResourceRepairText[j].text = technology.ToRepair[j].Quantity.ToString();
@@ -139,7 +139,7 @@ public class ContextualMenu : MonoBehaviour
             }
 
             // The repair button shows when at least one repair cost is affordable.
-            if (i > 0) uiTechnology.RepairButton.gameObject.SetActive(true);
+            if (affordableCount > 0) uiTechnology.RepairButton.gameObject.SetActive(true);
             else uiTechnology.RepairButton.gameObject.SetActive(false);
 
             // The Omega repair needs one Omega unit. The button's size is refreshed after it
