@@ -73,7 +73,7 @@ public class EmptySlot : MonoBehaviour
         // The current slot is stored first because the popups opened below read it.
         GameplayManager.Instance.CurrentEmptySlot = this;
         var technology = GameplayManager.Instance.CurrentEmptySlot.GetComponentInChildren<TechnologyItem>();
-        var resourceSlot = GameplayManager.Instance.CurrentEmptySlot.GetComponentInChildren<ResourceItem>();
+        var resourceItem = GameplayManager.Instance.CurrentEmptySlot.GetComponentInChildren<ResourceItem>();
         var broken = GameplayManager.Instance.CurrentEmptySlot.GetComponentInChildren<BrokenSlotItem>();
 
         // Priority: a technology opens its menu, a broken slot opens repair, an empty slot opens
@@ -99,7 +99,7 @@ public class EmptySlot : MonoBehaviour
         {
             SpaceShipView.Instance.ui.PopupRepairSlot.Show();
         }
-        else if (resourceSlot == null)
+        else if (resourceItem == null)
         {
             View.Instance.PopupTechnology.ShowPopupBuildOptions(this);
         }
