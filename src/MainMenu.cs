@@ -29,7 +29,7 @@ public class MainMenu : MonoBehaviour
 
 	public static MainMenu Instance;			// Instance of class to call it from other script
 
-	private int _levelToLad = 0;
+	private int _levelToLoad = 0;
 	private string _currentLanguage;
 
 	public void OnEnable ()
@@ -155,7 +155,7 @@ public class MainMenu : MonoBehaviour
 	public void ContinueGame()
 	{
 		GameplayManager.Instance.Player.IsLoadingGame = true;
-		_levelToLad = Constant.LOADING_ID_SCENE;
+		_levelToLoad = Constant.LOADING_ID_SCENE;
 
 		ui.FadeToBlack.StartFadeToBlack(LoadLevel);
 	}
@@ -182,7 +182,7 @@ public class MainMenu : MonoBehaviour
 	public void NewGameImmediate()
 	{
 		GameplayManager.Instance.Player.IsLoadingGame = false;
-		_levelToLad = Constant.INTRO_ID_SCENE;
+		_levelToLoad = Constant.INTRO_ID_SCENE;
 		// Clears the popup list before the scene change.
 		PopupManager.Instance.Popups.Clear();
 		ui.FadeToBlack.StartFadeToBlack(LoadLevel);
@@ -200,14 +200,14 @@ public class MainMenu : MonoBehaviour
 	private void QuickGameImmediate()
 	{
 		GameplayManager.Instance.Player.IsLoadingGame = false;
-		_levelToLad = Constant.LOADING_ID_SCENE;
+		_levelToLoad = Constant.LOADING_ID_SCENE;
 		PopupManager.Instance.Popups.Clear();
 		ui.FadeToBlack.StartFadeToBlack(LoadLevel);
 	}
 
 	private void LoadLevel()
 	{
-		Application.LoadLevel(_levelToLad);
+		Application.LoadLevel(_levelToLoad);
 	}
 
 	/// <summary>
