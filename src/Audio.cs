@@ -19,7 +19,7 @@ public class Audio : MonoBehaviour
     public int CurrentMusicIndex;
     public AudioSource[] AudioSources;
 
-    private float _starTimeFadeOut;
+    private float _startTimeFadeOut;
     private float _durationFadeOut;
     private bool _isUpdated = true;
 
@@ -46,11 +46,11 @@ public class Audio : MonoBehaviour
     void Update()
     {
         // The fade lasts while the start time plus the duration lies in the future.
-        if (_starTimeFadeOut + _durationFadeOut > Time.time)
+        if (_startTimeFadeOut + _durationFadeOut > Time.time)
         {
             // Percent rises from 0 to 1 over the fade. Two seconds in, with a 4 s duration and
             // volume 0.8, the old source is at 0.4 and the new one at 0.4.
-            float percent = (Time.time - _starTimeFadeOut) / _durationFadeOut;
+            float percent = (Time.time - _startTimeFadeOut) / _durationFadeOut;
             // Mathf.Abs(i - 1) maps 0 to 1 and 1 to 0. Here it picks the source that is fading
             // out.
             int newIndex = Mathf.Abs(CurrentMusicIndex - 1);
@@ -81,7 +81,7 @@ public class Audio : MonoBehaviour
     {
         _isUpdated = false;
         _durationFadeOut = durationFadeOut;
-        _starTimeFadeOut = Time.time;
+        _startTimeFadeOut = Time.time;
 
         CurrentMusicIndex = Mathf.Abs(CurrentMusicIndex - 1);
 
