@@ -53,22 +53,22 @@ public class Audio : MonoBehaviour
             float percent = (Time.time - _startTimeFadeOut) / _durationFadeOut;
             // Mathf.Abs(i - 1) maps 0 to 1 and 1 to 0. Here it picks the source that is fading
             // out.
-            int newIndex = Mathf.Abs(CurrentMusicIndex - 1);
-            AudioSources[newIndex].volume = GameplayManager.Instance.Parameters.MusicVolume * (1 - percent);
+            int previousIndex = Mathf.Abs(CurrentMusicIndex - 1);
+            AudioSources[previousIndex].volume = GameplayManager.Instance.Parameters.MusicVolume * (1 - percent);
             AudioSources[CurrentMusicIndex].volume = GameplayManager.Instance.Parameters.MusicVolume * percent;
 
-            AudioSources[newIndex].mute = !GameplayManager.Instance.Parameters.MusicState;
+            AudioSources[previousIndex].mute = !GameplayManager.Instance.Parameters.MusicState;
             AudioSources[CurrentMusicIndex].mute = !GameplayManager.Instance.Parameters.MusicState;
         }
         else if (!_isUpdated)
         {
             _isUpdated = true;
-            int newIndex = Mathf.Abs(CurrentMusicIndex - 1);
-            AudioSources[newIndex].volume = 0f;
-            AudioSources[newIndex].Stop();
+            int previousIndex = Mathf.Abs(CurrentMusicIndex - 1);
+            AudioSources[previousIndex].volume = 0f;
+            AudioSources[previousIndex].Stop();
             AudioSources[CurrentMusicIndex].volume = GameplayManager.Instance.Parameters.MusicVolume;
 
-            AudioSources[newIndex].mute = !GameplayManager.Instance.Parameters.MusicState;
+            AudioSources[previousIndex].mute = !GameplayManager.Instance.Parameters.MusicState;
             AudioSources[CurrentMusicIndex].mute = !GameplayManager.Instance.Parameters.MusicState;
         }
     }
