@@ -21,7 +21,7 @@ public class Specs : MonoBehaviour
         Transform trResistance = transform.Find("Resistance");
 
         int powerBase = ComputePowerValue(_spaceShip.GetPower());
-        int posFull = ComputePowerValue(_spaceShip.GetPower() * _spaceShip.BonusPower);
+        int powerFull = ComputePowerValue(_spaceShip.GetPower() * _spaceShip.BonusPower);
 
         int ecoBase = ComputeEcosystemValue(_spaceShip.GetEcosystem());
         int ecoFull = ComputeEcosystemValue(_spaceShip.GetEcosystem() * _spaceShip.BonusEcosystem);
@@ -43,7 +43,7 @@ public class Specs : MonoBehaviour
             {
                 imagePower.color = RenderingReference.Instance.RenderingData.ColorNoProblem;
             }
-            else if (i <= posFull)
+            else if (i <= powerFull)
             {
                 imagePower.color = RenderingReference.Instance.RenderingData.ColorWarning;
             }
@@ -71,7 +71,7 @@ public class Specs : MonoBehaviour
         if (spaceShip == GameplayManager.Instance.Player.SpaceShip)
         {
             //Achievement si full perfo
-            if (posFull >= 10)
+            if (powerFull >= 10)
             {
                 AchievementManager.Instance.UnlockAchievement(AchievementType.FullPerformance);
             }
