@@ -214,10 +214,10 @@ public class MainView : MonoBehaviour
 	/// </summary>
 	public void ChangeButtonState(Transform button, bool enabled)
 	{
-		EventTrigger component = button.GetComponent<EventTrigger>();
-		if (component != null)
+		EventTrigger eventTrigger = button.GetComponent<EventTrigger>();
+		if (eventTrigger != null)
 		{
-			component.enabled = enabled;
+			eventTrigger.enabled = enabled;
 			return;
 		}
 		Button component2 = button.GetComponent<Button>();
