@@ -220,8 +220,7 @@ public class MainView : MonoBehaviour
 			eventTrigger.enabled = enabled;
 			return;
 		}
-		Button component2 = button.GetComponent<Button>();
-		component2.enabled = enabled;
+		button.GetComponent<Button>().enabled = enabled;
 	}
 
 	/// <summary>
