@@ -290,26 +290,26 @@ public class MainView : MonoBehaviour
 	public void UpdateBlackHoleRendering()
 	{
 		Material material = null;
-		Color color = Color.white;
-		Color color2 = Color.black;
+		Color labelColor = Color.white;
+		Color valueColor = Color.black;
 		if (GameplayManager.Instance.IsInBlackHoleMode)
 		{
 			material = RenderingReference.Instance.RenderingData.InvertCurrentImageColor;
-			color = Color.black;
-			color2 = Color.white;
+			labelColor = Color.black;
+			valueColor = Color.white;
 		}
 		ui.FuelIcon.material = material;
 		ui.OxygenIcon.material = material;
 		ui.HullIcon.material = material;
-		ui.FuelText.color = color;
-		ui.OxygenText.color = color;
-		ui.HullText.color = color;
+		ui.FuelText.color = labelColor;
+		ui.OxygenText.color = labelColor;
+		ui.HullText.color = labelColor;
 		ui.FuelPercentageBackground.material = material;
 		ui.OxygenPercentageBackground.material = material;
 		ui.HullPercentageBackground.material = material;
-		ui.FuelValue.color = color2;
-		ui.OxygenValue.color = color2;
-		ui.HullValue.color = color2;
+		ui.FuelValue.color = valueColor;
+		ui.OxygenValue.color = valueColor;
+		ui.HullValue.color = valueColor;
 	}
 
 	public void ShowPausePanel()
