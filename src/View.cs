@@ -180,8 +180,7 @@ public class View : MonoBehaviour {
     AdventureView.gameObject.SetActive(true);
     AbandonedSpaceShipView.gameObject.SetActive(false);
     FadeToBlack.gameObject.SetActive(true);
-    Image image = FadeToBlack.GetComponent<Image>();
-    image.enabled = true;
+    FadeToBlack.GetComponent<Image>().enabled = true;
     PopupAdventure.gameObject.SetActive(false);
     LandView.gameObject.SetActive(false);
     // The load runs only after the views have been set to their starting states.
