@@ -29,7 +29,7 @@ public class Autosize : MonoBehaviour
 
     private void Resize()
     {
-        float ratio = (float)Screen.height / (float)Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
 
         float multiplier = 1f;
 

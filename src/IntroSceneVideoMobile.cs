@@ -13,7 +13,7 @@ public class IntroSceneVideoMobile : MonoBehaviour
     IEnumerator PlayMovie()
     {
 		// Keeps the screen awake while the movie plays.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Audio.Instance.StopMusic (0.5f);
         // Gives the 0.5 second music fade time to finish before the movie starts.
         yield return new WaitForSeconds(0.5f);
