@@ -51,8 +51,7 @@ public class IntroSceneCanvas : MonoBehaviour
 	{
 		string filePath = string.Format("Text/{0}", "intro");
 		TextAsset fileText = Resources.Load<TextAsset>(filePath);
-		string myText = fileText.text;
-		_node = JSON.Parse(myText);
+		_node = JSON.Parse(fileText.text);
 	}
 
 	public void NextMessage()

@@ -21,8 +21,7 @@ public class IntroSceneVideo : MonoBehaviour
 	{
 		string filePath = string.Format("Text/{0}", "introVideo");
 		TextAsset fileText = Resources.Load<TextAsset>(filePath);
-		string myText = fileText.text;
-		_node = JSON.Parse(myText);
+		_node = JSON.Parse(fileText.text);
 	}
 	
 	/// <summary>
