@@ -120,16 +120,16 @@ public class SaveManager : MonoBehaviour
     public void LoadSavedGame()
     {
         // Decrypt .Sav file
-        MemoryStream test = new MemoryStream();
+        MemoryStream decryptedStream = new MemoryStream();
         // DecryptFile logs and throws on any failure of a missing or unreadable file; rewinding to
         // 0 is needed because the decrypt loop leaves Position at the end, and Load would
         // otherwise read nothing.
-        DecryptFile(SaveFilePath, test, EncryptionKey);
-        test.Position = 0;
+        DecryptFile(SaveFilePath, decryptedStream, EncryptionKey);
+        decryptedStream.Position = 0;
 
         XmlDocument docSave = new XmlDocument();
         docSave.XmlResolver = null;
-        docSave.Load(test);
+        docSave.Load(decryptedStream);
 
         XmlNode nodePlayer = docSave.GetElementsByTagName("Player")[0];
         GameplayManager.Instance.Player.Seed = int.Parse(nodePlayer.Attributes["Seed"].Value);
