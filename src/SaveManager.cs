@@ -34,7 +34,7 @@ public class SaveManager : MonoBehaviour
     /// <summary>
     /// The initialization vector of the save file encryption
     /// </summary>
-    private const string Salt = "ENCRYPTION_IV_16";
+    private const string EncryptionIV = "ENCRYPTION_IV_16";
 
     #endregion
 
@@ -888,7 +888,7 @@ public class SaveManager : MonoBehaviour
                 // size RijndaelManaged expects by default; changing either string's length changes
                 // the key size or breaks the cipher.
                 var key = Encoding.UTF8.GetBytes(skey);
-                var iv = Encoding.UTF8.GetBytes(Salt);
+                var iv = Encoding.UTF8.GetBytes(EncryptionIV);
 
                 // Create FileStream for creating files.
                 using (FileStream fileStreamOutput = new FileStream(outputFile, FileMode.Create))
@@ -935,7 +935,7 @@ public class SaveManager : MonoBehaviour
             using (RijndaelManaged rm = new RijndaelManaged())
             {
                 var key = Encoding.UTF8.GetBytes(skey);
-                var iv = Encoding.UTF8.GetBytes(Salt);
+                var iv = Encoding.UTF8.GetBytes(EncryptionIV);
 
                 // Create FileStream for opening files.
                 using (FileStream fileStreamInput = new FileStream(inputFile, FileMode.Open))
