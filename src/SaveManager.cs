@@ -750,7 +750,7 @@ public class SaveManager : MonoBehaviour
         var result = new List<T>();
         // SelectSingleNode returns null when the list element is absent, and the loop below would
         // then throw, so every list written by SaveGame must be present.
-        var node = (doc.DocumentElement as XmlElement).SelectSingleNode(nodeName) as XmlElement;
+        var node = doc.DocumentElement.SelectSingleNode(nodeName) as XmlElement;
 
         foreach (XmlElement child in node.ChildNodes)
         {
@@ -778,7 +778,7 @@ public class SaveManager : MonoBehaviour
 
         foreach (var data in list)
         {
-            var nodeData = (XmlElement)parent.OwnerDocument.CreateElement("Node");
+            var nodeData = parent.OwnerDocument.CreateElement("Node");
             // Each entry is stored as a Node element with a Value attribute, the format
             // LoadGameList reads back.
             nodeData.SetAttribute("Value", data.ToString());
