@@ -214,8 +214,7 @@ public class CemeteryManager : MonoBehaviour
 			                              parent : spaceShipElement);
 		}
 		
-		string xml = xmlDoc.InnerXml;
-		return xml;
+		return xmlDoc.InnerXml;
 	}
 
 	/// <summary>
