@@ -172,7 +172,7 @@ public class SteamManager : MonoBehaviour
 		{
             // Set before the calls so Update requests the leaderboards only once, even if a lookup
             // fails.
-            found = true;
+            _leaderboardsRequested = true;
 
             SteamAPICall_t hSteamAPICall = Steamworks.SteamUserStats.FindLeaderboard("Best astronauts");
             // The result arrives through RunCallbacks in Update and is handled by
@@ -183,7 +183,7 @@ public class SteamManager : MonoBehaviour
         }
     }
 
-    private bool found = false;
+    private bool _leaderboardsRequested = false;
 
     void Update()
 	{
@@ -193,7 +193,7 @@ public class SteamManager : MonoBehaviour
 		}
 
         // Deferred to Update so it runs only after Init succeeded.
-        if (!found)
+        if (!_leaderboardsRequested)
             FindLeaderboards();
 
 		// Run Steam client callbacks
